@@ -58,7 +58,7 @@ namespace UnityEngine
 		public static void LoadScene(string name)
 		{
 			foreach (GameObject go in roots.ToArray()) {
-				if (!go.kept) DestroyNow(go);
+				if (!go.kept && !go.prefab) DestroyNow(go);
 			}
 			SceneName = name;
 			scenes[name]();

@@ -19,10 +19,13 @@ namespace UnityEngine
 	}
 }
 
-namespace UnityEngine.UI
+namespace UnityEngine
 {
 	public class Canvas : Behaviour { }
+}
 
+namespace UnityEngine.UI
+{
 	public class CanvasScaler : Behaviour
 	{
 		public Vector2 referenceResolution;
@@ -45,10 +48,11 @@ namespace UnityEngine.UI
 	{
 		public Component onClickTarget;
 		public string onClickMethod;
+		public string onClickArgument;
 
 		public void Click()
 		{
-			if (onClickTarget != null) Runner.Send(onClickTarget.gameObject, onClickMethod, null, false, true);
+			if (onClickTarget != null) Runner.Send(onClickTarget.gameObject, onClickMethod, onClickArgument, onClickArgument != null, true);
 		}
 	}
 
