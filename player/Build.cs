@@ -149,7 +149,7 @@ static class Build
 		return a;
 	}
 
-	public static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+	public static AudioClip Clip(string name, float length = 0f) { return new AudioClip { name = name, length = length }; }
 
 	public static GameObject[] Children(GameObject parent, string prefix, int count, string art, float alpha = 1f)
 	{

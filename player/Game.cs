@@ -96,15 +96,16 @@ public static class Game
 		return c != null && c.isActiveAndEnabled && Physics2D.OverlapPoint(go.transform.position) == c;
 	}
 
+	// NAME, or PARENT/NAME with any ancestors named from the nearest outwards.
 	static bool Matches(GameObject go, string path)
 	{
 		string[] parts = path.Split('/');
 		if (go.name != parts[^1]) return false;
-		if (parts.Length == 1) return true;
-		for (Transform t = go.transform.parent; t != null; t = t.parent) {
-			if (t.name.Replace("(Clone)", "") == parts[0]) return true;
+		int next = parts.Length - 2;
+		for (Transform t = go.transform.parent; t != null && next >= 0; t = t.parent) {
+			if (t.name.Replace("(Clone)", "") == parts[next]) next--;
 		}
-		return false;
+		return next < 0;
 	}
 
 	static void Tap(string what)
@@ -144,7 +145,6 @@ public static class Game
 	static string Path(GameObject go)
 	{
 		Transform parent = go.transform.parent;
-		while (parent != null && parent.parent != null && parent.gameObject.GetComponent<MonoBehaviour>() == null) parent = parent.parent;
 		return parent == null ? go.name : parent.name.Replace("(Clone)", "") + "/" + go.name;
 	}
 
@@ -163,7 +163,7 @@ public static class Game
 			if (text != null && Visible(text) && Clean(text.text) != "" && go.transform.parent.gameObject.GetComponent<Button>() == null) texts.Add(go.name + " \"" + Clean(text.text) + "\"");
 			Button button = go.GetComponent<Button>();
 			if (button != null && Visible(button)) buttons.Add("[" + go.name + (Label(button) == "" ? "" : " \"" + Label(button) + "\"") + "]");
-			if (Tappable(go)) buttons.Add(Path(go) + (sr != null && sr.color.a < 0.95f ? "(dim)" : ""));
+			if (Tappable(go) && go.GetComponent<MonoBehaviour>() != null) buttons.Add(Path(go) + (sr != null && sr.color.a < 0.95f ? "(dim)" : ""));
 			AudioSource audio = go.GetComponent<AudioSource>();
 			if (audio != null && audio.isPlaying && audio.volume > 0) sounds.Add(go.name.Replace("(Clone)", ""));
 		}

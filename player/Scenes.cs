@@ -93,8 +93,8 @@ static class Scenes
 
 		GameObject sound = Root("SoundMng");
 		SoundMng soundMng = sound.AddComponent<SoundMng>();
-		soundMng.GmEffect = new AudioSource[] { Audio(Obj(sound, "RightSE")), Audio(Obj(sound, "WrongSE")) };
-		soundMng.ClickEffect = Audio(Obj(sound, "ClickSE"));
+		soundMng.GmEffect = new AudioSource[] { Audio(Obj(sound, "RightSE"), Clip("Right", 0.3f)), Audio(Obj(sound, "WrongSE"), Clip("Wrong", 0.3f)) };
+		soundMng.ClickEffect = Audio(Obj(sound, "ClickSE"), Clip("Click", 0.1f));
 
 		GameObject fader = Root("SceneManager");
 		Sprite(fader, "Fader");

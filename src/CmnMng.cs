@@ -89,6 +89,7 @@ public class CmnMng : MonoBehaviour{
 	public void EveryplayInit() {
 		Debug.Log("EveryplayInit");
 		Everyplay.ReadyForRecording += OnReadyForRecording;
+		Everyplay.FaceCamRecordingPermission += CheckForRecordingPermission;
 	}
 	
 	void makeUUIDmock() {

@@ -78,6 +78,10 @@ public class ResultMng : MonoBehaviour {
         // DateTime.Parse throws if recLastPresent was never stored or is not a parseable date.
         System.TimeSpan cTime = System.DateTime.Now - System.DateTime.Parse(PlayerPrefs.GetString("recLastPresent"));
         int DaysDiff = (int)cTime.TotalDays;
+        // The share present comes once a day or more has passed since the last one.
+        if(DaysDiff >= 1){
+            presentFlag = true;
+        }
         // The first play of a track marks it collected and saves the whole array as
         // comma-separated values; the last comma is removed.
         if(DataMng.trackClct[tNo] == 0){

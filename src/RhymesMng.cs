@@ -31,9 +31,10 @@ public class RhymesMng : MonoBehaviour {
 
     /// <summary>
     /// init must run after mode and either letter or rhymes are set. In 頭文字 mode rhymes is null, so
-    /// this loop would throw a NullReferenceException.
+    /// only letter is read.
     /// </summary>
     public void init() {
+        if (mode == "母音")
         for (int j = 0; j < rhymes.Length; j++) {
             if (rhymes[j] != 9) {
                 if (rhymes[j] == 5) {
@@ -51,6 +52,17 @@ public class RhymesMng : MonoBehaviour {
         List<string> wordList = new List<string>();
         List<string> readList = new List<string>();
         string rhymeQuot = "\"" + rhyme + "\"";
+        if (mode == "頭文字") {
+            // Words of every length whose reading starts with the letter.
+            for (int n = 2; n < 6; n++) {
+                for (int j = 0; j < PlayerPrefs.GetInt("setWordCnt" + n); j++) {
+                    if (WordDb.chrAllList[n][2][j].StartsWith(letter, StringComparison.Ordinal)) {
+                        wordList.Add(WordDb.chrAllList[n][1][j]);
+                        readList.Add(WordDb.chrAllList[n][2][j]);
+                    }
+                }
+            }
+        } else
         // Words are bucketed by pattern length. The count for each bucket comes from PlayerPrefs
         // key setWordCnt plus the length.
         for (int j = 0; j < PlayerPrefs.GetInt("setWordCnt" + rhyme.Length); j++) {

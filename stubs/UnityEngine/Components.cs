@@ -108,16 +108,27 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object { }
+	// A blank clip; length 0 plays until stopped.
+	public class AudioClip : Object
+	{
+		public float length;
+	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f;
 		[NonSerialized] bool playing;
+		[NonSerialized] float started;
 
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
+		public bool isPlaying { get { return playing && (clip == null || clip.length <= 0 || Runner.time - started < clip.length); } }
+
+		public void Play()
+		{
+			playing = true;
+			started = Runner.time;
+		}
+
 		public void Stop() { playing = false; }
 	}
 

@@ -13,6 +13,8 @@ namespace UnityEngine.UI
 			var verts = new List<UIVertex>();
 			if (!IsActive())
 				return;
+			var vh = new VertexHelper(mesh);
+			vh.GetUIVertexStream(verts);
 			int start = 0;
 			int end = verts.Count;
 			for(int i = 0 ; i < copyCount; ++i){
@@ -24,6 +26,9 @@ namespace UnityEngine.UI
 				start = end;
 				end = verts.Count;
 			}
+			vh.Clear();
+			vh.AddUIVertexTriangleStream(verts);
+			vh.FillMesh(mesh);
 		}
 	}
 
