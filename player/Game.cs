@@ -18,7 +18,7 @@ public static class Game
 		Runner.Output = output;
 		Runner.DataPath = dataPath;
 		Runner.Offline = offline;
-		if (serverPath != null) Runner.ServerPath = serverPath;
+		Runner.ServerPath = serverPath ?? System.IO.Path.Combine(AppContext.BaseDirectory, "server");
 		Runner.Reset();
 		Scenes.Register();
 		Runner.LoadScene("Boot");

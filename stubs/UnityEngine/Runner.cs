@@ -378,6 +378,7 @@ namespace UnityEngine
 		// ---- static state ----
 
 		static List<KeyValuePair<FieldInfo, object>> snapshot;
+		static Assembly[] snapshotAssemblies;
 
 		// The first call records every static field of the given assemblies; later calls put them
 		// back, so that a new run in the same process starts as a new process would.
@@ -385,6 +386,7 @@ namespace UnityEngine
 		{
 			if (snapshot == null) {
 				snapshot = new List<KeyValuePair<FieldInfo, object>>();
+				snapshotAssemblies = assemblies;
 				foreach (Assembly a in assemblies) {
 					foreach (Type t in a.GetTypes()) {
 						if (t.ContainsGenericParameters || t == typeof(Runner)) continue;
@@ -400,9 +402,14 @@ namespace UnityEngine
 			foreach (KeyValuePair<FieldInfo, object> p in snapshot) p.Key.SetValue(null, Fresh(p.Value));
 		}
 
+		// A value as a field initialiser would make it again.
 		static object Fresh(object value)
 		{
 			if (value is Array array) return array.Clone();
+			if (value != null && !(value is Object) && !(value is Delegate) && value.GetType().IsClass && snapshotAssemblies.Contains(value.GetType().Assembly)
+				&& value.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null) {
+				return Activator.CreateInstance(value.GetType(), true);
+			}
 			if (value is ICollection collection && collection.Count == 0 && value.GetType().GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(value.GetType());
 			return value;
 		}
