@@ -89,6 +89,19 @@ public static class Game
 		return t == null ? string.Empty : Clean(t.text);
 	}
 
+	// A later sibling that is up with an image and no button of its own (the store's loading
+	// screen) lies over the button and takes its taps, as the engine's UI would.
+	static bool Covered(Button b)
+	{
+		Transform parent = b.transform.parent;
+		bool later = false;
+		foreach (GameObject g in parent == null ? Enumerable.Empty<GameObject>() : Runner.Tree(parent.gameObject).Where(x => x.transform.parent == parent)) {
+			if (g == b.gameObject) later = true;
+			else if (later && g.activeInHierarchy && g.GetComponent<Image>() != null && g.GetComponent<Button>() == null) return true;
+		}
+		return false;
+	}
+
 	// The collider on top where the object stands, so a tap there reaches it.
 	static bool Tappable(GameObject go)
 	{
@@ -123,7 +136,7 @@ public static class Game
 		}
 		Button button = target.GetComponent<Button>();
 		if (button != null) {
-			if (Visible(button)) button.Click();
+			if (Visible(button) && !Covered(button)) button.Click();
 			Runner.Frame();
 			return;
 		}
@@ -162,7 +175,7 @@ public static class Game
 			Text text = go.GetComponent<Text>();
 			if (text != null && Visible(text) && Clean(text.text) != "" && go.transform.parent.gameObject.GetComponent<Button>() == null) texts.Add(go.name + " \"" + Clean(text.text) + "\"");
 			Button button = go.GetComponent<Button>();
-			if (button != null && Visible(button)) buttons.Add("[" + go.name + (Label(button) == "" ? "" : " \"" + Label(button) + "\"") + "]");
+			if (button != null && Visible(button) && !Covered(button)) buttons.Add("[" + go.name + (Label(button) == "" ? "" : " \"" + Label(button) + "\"") + "]");
 			if (Tappable(go) && go.GetComponent<MonoBehaviour>() != null) buttons.Add(Path(go) + (sr != null && sr.color.a < 0.95f ? "(dim)" : ""));
 			AudioSource audio = go.GetComponent<AudioSource>();
 			if (audio != null && audio.isPlaying && audio.volume > 0) sounds.Add(go.name.Replace("(Clone)", ""));

@@ -56,8 +56,8 @@ static class Scenes
 	static void MainScene()
 	{
 		if (startScene == null) {
-			GameObject result = ResultPrefab();
 			GameObject collection = CollectionPrefab();
+			GameObject result = ResultPrefab(collection);
 			flashScene = FlashPrefab(result);
 			battleScene = BattlePrefab(result);
 			startScene = StartPrefab(collection, battleScene, flashScene);
@@ -146,7 +146,7 @@ static class Scenes
 		for (int i = 2; i < 6; i++) {
 			GameObject go = Tappable(modal, prefix + i, z);
 			go.GetComponent<BoxCollider2D>().enabled = false;
-			GameObject lockObj = Picture(go, "Lock", "Lock").gameObject;
+			GameObject lockObj = Show(Picture(go, "Lock", "Lock"), prefix + i).gameObject;
 			GameObject label = Picture(go, "Label", i + "Chars").gameObject;
 			StartMenu menu = go.AddComponent<StartMenu>();
 			menu.manage = manage;
@@ -393,7 +393,7 @@ static class Scenes
 		return menu;
 	}
 
-	static GameObject ResultPrefab()
+	static GameObject ResultPrefab(GameObject collection)
 	{
 		GameObject root = Prefab("ResultScene");
 		ResultMng mng = root.AddComponent<ResultMng>();
@@ -417,7 +417,7 @@ static class Scenes
 		ResultButton(root, "ShareBtn", mng, true, trophy);
 		ResultButton(root, "RankBtn", mng, true);
 		ResultButton(root, "HomeBtn", mng, true, root);
-		ResultButton(root, "CollectBtn", mng, true, null, root);
+		ResultButton(root, "CollectBtn", mng, true, collection, root);
 		mng.RetryBtn = ResultButton(root, "RetryBtn", mng, true, root).gameObject;
 		mng.NextBtn = ResultButton(root, "NextBtn", mng, false, root).gameObject;
 		ResultButton(root, "VideoBtn", mng, true);

@@ -396,7 +396,7 @@ public class GmMng : MonoBehaviour {
 				PauseStart();
 			} else {
 				//復帰
-				iTween.Stop(gameObject, "audio");
+				iTween.Stop(TrackMngObj, "audio");
 				PauseDisp();
 			}
 		}

@@ -1,5 +1,5 @@
-// Stand-in for the AdStir rewarded video SDK: a video loads 1 s after Load and is always watched
-// to the end.
+// Stand-in for the AdStir rewarded video SDK: a video loads 1 s after Load and is watched to the
+// end unless a test sets Skipping.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,6 +8,9 @@ public static class AdstirVideoReward
 {
 	public static Action<int> OnLoad, OnFailToLoad, OnComplete, OnCancel, OnClose;
 	static HashSet<int> loaded = new HashSet<int>();
+
+	// Whether the viewer skips the video. Only a test's own call sets it.
+	public static bool Skipping;
 
 	public static void SetMediaUserID(string id) { Runner.Print("[ad] AdStir media user " + id); }
 
@@ -28,6 +31,11 @@ public static class AdstirVideoReward
 			return;
 		}
 		loaded.Remove(spot);
+		if (Skipping) {
+			Runner.Print("[ad] reward video skipped");
+			if (OnCancel != null) OnCancel(spot);
+			return;
+		}
 		Runner.Print("[ad] reward video played");
 		if (OnComplete != null) OnComplete(spot);
 		if (OnClose != null) OnClose(spot);

@@ -53,7 +53,7 @@ namespace UnityEngine
 			for (Type t = type; t != typeof(Object); t = t.BaseType) {
 				bool engine = t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
 					if (engine || f.IsPublic || f.IsDefined(typeof(SerializeField))) fields.Add(f);
 				}
 			}
