@@ -392,7 +392,8 @@ namespace UnityEngine
 						if (t.ContainsGenericParameters || t == typeof(Runner)) continue;
 						System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 						foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-							if (f.IsLiteral || f.IsInitOnly) continue;
+							// The random generator keeps the seed the start gave it (Random.InitState).
+							if (f.IsLiteral || f.IsInitOnly || f.FieldType == typeof(System.Random)) continue;
 							snapshot.Add(new KeyValuePair<FieldInfo, object>(f, Fresh(f.GetValue(null))));
 						}
 					}
