@@ -239,33 +239,40 @@ static class Scenes
 	}
 
 	// The parts both games share.
+	// The parts both games share, under the field names of GmMng and GmMngFls.
 	class Stage
 	{
-		public GameObject TrackObj, ResultScene, AnswerObj, AppLogo, Speakers, CrowdsObj, InfoText, CoinDig;
-		public Canvas ThemeCanvas;
-		public Image ThemeImage;
-		public Text ThemeText;
+		public GameObject TrackMngObj, ResultScene, AnswerObj, AppLogo, Speakers, CrowdsObj, InfoText, CoinDig;
+		public Canvas ThemeWordCanvas;
+		public Image ThemeWordImage;
+		public Text ThemeWordText;
 		public SpriteRenderer RecObj;
-		public GameObject[] Stages, SpotLights, SpeakerInside, Crowds, Charas, DisableObj;
+		public GameObject[] Stages, SpotLights, SpeakerInside, Crowds, Charas;
 		public SpriteRenderer[] Light0, Light1, CoinDigs;
 		public Color32[] SpotColors = { new Color32(255, 80, 80, 255), new Color32(80, 160, 255, 255), new Color32(255, 220, 60, 255) };
 		public Sprite[] Players = Arts("Player0", "Player1"), Enemys = Arts("Enemy0", "Enemy1");
-		public Sprite[] Info = Arts("Rhyme", "Info1", "Ready", "Go", "Fever", "LevelUp", "Miss", "GameOver", "Memorize", "Countdown", "Answer");
-		public Sprite[] Right = Arts("Good", "Great", "Nice"), Wrong = Arts("Wrong", "Oops");
+		public Sprite[] BrdTextsInfo = Arts("Rhyme", "Info1", "Ready", "Go", "Fever", "LevelUp", "Miss", "GameOver", "Memorize", "Countdown", "Answer");
+		public Sprite[] BrdTextsRight = Arts("Good", "Great", "Nice"), BrdTextsWrong = Arts("Wrong", "Oops");
+
+		// Sets each part into the game manager's field of the same name.
+		public void Wire(MonoBehaviour manager)
+		{
+			foreach (System.Reflection.FieldInfo f in GetType().GetFields()) manager.GetType().GetField(f.Name).SetValue(manager, f.GetValue(this));
+		}
 	}
 
 	static Stage StagePrefab(GameObject root, string trackName, GameObject result, GameObject balloon)
 	{
 		Stage s = new Stage();
 		Blocker(root, -1f);
-		s.TrackObj = Obj(root, trackName);
-		Audio(s.TrackObj);
-		s.TrackObj.AddComponent<Music>().enabled = false;
+		s.TrackMngObj = Obj(root, trackName);
+		Audio(s.TrackMngObj);
+		s.TrackMngObj.AddComponent<Music>().enabled = false;
 		s.ResultScene = result;
 		s.AnswerObj = balloon;
-		s.ThemeCanvas = Canvas(root, "ThemeCanvas", false);
-		s.ThemeImage = UiObj(s.ThemeCanvas.gameObject, "ThemeImage").AddComponent<Image>();
-		s.ThemeText = Text(s.ThemeCanvas.gameObject, "ThemeWord");
+		s.ThemeWordCanvas = Canvas(root, "ThemeCanvas", false);
+		s.ThemeWordImage = UiObj(s.ThemeWordCanvas.gameObject, "ThemeImage").AddComponent<Image>();
+		s.ThemeWordText = Text(s.ThemeWordCanvas.gameObject, "ThemeWord");
 		s.AppLogo = Picture(root, "AppLogo", "AppLogo", 0f).gameObject;
 		s.RecObj = Show(Picture(root, "RecObj", "REC"), "rec");
 		s.RecObj.enabled = false;
@@ -329,17 +336,12 @@ static class Scenes
 		GameObject root = Prefab("GameScene");
 		GmMng mng = root.AddComponent<GmMng>();
 		Stage s = StagePrefab(root, "TrackMng", result, BalloonPrefab("Baloon", false));
-		TrackMng track = s.TrackObj.AddComponent<TrackMng>();
+		s.Wire(mng);
+		TrackMng track = s.TrackMngObj.AddComponent<TrackMng>();
 		track.manage = mng;
-		track.music = s.TrackObj.GetComponent<Music>();
-		track.audioSource = s.TrackObj.GetComponent<AudioSource>();
-		mng.TrackMngObj = s.TrackObj; mng.trackMng = track; mng.ResultScene = s.ResultScene; mng.AnswerObj = s.AnswerObj;
-		mng.ThemeWordCanvas = s.ThemeCanvas; mng.ThemeWordImage = s.ThemeImage; mng.ThemeWordText = s.ThemeText;
-		mng.AppLogo = s.AppLogo; mng.RecObj = s.RecObj; mng.Stages = s.Stages; mng.SpotLights = s.SpotLights;
-		mng.Light0 = s.Light0; mng.Light1 = s.Light1; mng.SpotColors = s.SpotColors; mng.Speakers = s.Speakers;
-		mng.SpeakerInside = s.SpeakerInside; mng.CrowdsObj = s.CrowdsObj; mng.Crowds = s.Crowds; mng.Charas = s.Charas;
-		mng.Players = s.Players; mng.Enemys = s.Enemys; mng.CoinDig = s.CoinDig; mng.CoinDigs = s.CoinDigs;
-		mng.InfoText = s.InfoText; mng.BrdTextsInfo = s.Info; mng.BrdTextsRight = s.Right; mng.BrdTextsWrong = s.Wrong;
+		track.music = s.TrackMngObj.GetComponent<Music>();
+		track.audioSource = s.TrackMngObj.GetComponent<AudioSource>();
+		mng.trackMng = track;
 
 		mng.Menus = Obj(root, "Menus", false);
 		MenuButton(mng.Menus, "PauseBtn", mng, null);
@@ -365,17 +367,12 @@ static class Scenes
 		GameObject root = Prefab("GameSceneFls");
 		GmMngFls mng = root.AddComponent<GmMngFls>();
 		Stage s = StagePrefab(root, "TrackMngFls", result, BalloonPrefab("BaloonFls", true));
-		TrackMngFls track = s.TrackObj.AddComponent<TrackMngFls>();
+		s.Wire(mng);
+		TrackMngFls track = s.TrackMngObj.AddComponent<TrackMngFls>();
 		track.manage = mng;
-		track.music = s.TrackObj.GetComponent<Music>();
-		track.audioSource = s.TrackObj.GetComponent<AudioSource>();
-		mng.TrackMngObj = s.TrackObj; mng.trackMng = track; mng.ResultScene = s.ResultScene; mng.AnswerObj = s.AnswerObj;
-		mng.ThemeWordCanvas = s.ThemeCanvas; mng.ThemeWordImage = s.ThemeImage; mng.ThemeWordText = s.ThemeText;
-		mng.AppLogo = s.AppLogo; mng.RecObj = s.RecObj; mng.Stages = s.Stages; mng.SpotLights = s.SpotLights;
-		mng.Light0 = s.Light0; mng.Light1 = s.Light1; mng.SpotColors = s.SpotColors; mng.Speakers = s.Speakers;
-		mng.SpeakerInside = s.SpeakerInside; mng.CrowdsObj = s.CrowdsObj; mng.Crowds = s.Crowds; mng.Charas = s.Charas;
-		mng.Players = s.Players; mng.Enemys = s.Enemys; mng.CoinDig = s.CoinDig; mng.CoinDigs = s.CoinDigs;
-		mng.InfoText = s.InfoText; mng.BrdTextsInfo = s.Info; mng.BrdTextsRight = s.Right; mng.BrdTextsWrong = s.Wrong;
+		track.music = s.TrackMngObj.GetComponent<Music>();
+		track.audioSource = s.TrackMngObj.GetComponent<AudioSource>();
+		mng.trackMng = track;
 
 		GameObject menus = Obj(root, "Menus");
 		mng.ItemBtns = new GameObject[] { MenuButton(menus, "ItemBtn3", null, root).gameObject, MenuButton(menus, "ItemBtn4", null, root).gameObject };
