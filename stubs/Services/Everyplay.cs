@@ -9,9 +9,6 @@ public static class Everyplay
 	public delegate void ReadyForRecordingDelegate(bool enabled);
 	public delegate void FaceCamRecordingPermissionDelegate(bool granted);
 
-	static ReadyForRecordingDelegate readyForRecording;
-	static FaceCamRecordingPermissionDelegate faceCamRecordingPermission;
-
 	public static bool IsRecording { get; private set; }
 	public static bool FaceCamRunning { get; private set; }
 
@@ -19,22 +16,20 @@ public static class Everyplay
 	public static event ReadyForRecordingDelegate ReadyForRecording
 	{
 		add {
-			readyForRecording += value;
 			Runner.Print("[everyplay] ready for recording");
 			value(true);
 		}
-		remove { readyForRecording -= value; }
+		remove { }
 	}
 
 	// A new handler is told at once that the microphone was granted.
 	public static event FaceCamRecordingPermissionDelegate FaceCamRecordingPermission
 	{
 		add {
-			faceCamRecordingPermission += value;
 			Runner.Print("[everyplay] face cam permission granted");
 			value(true);
 		}
-		remove { faceCamRecordingPermission -= value; }
+		remove { }
 	}
 
 	public static void StartRecording()

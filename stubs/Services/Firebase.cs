@@ -38,8 +38,6 @@ namespace Firebase.Analytics
 		public const string ParameterCharacter = "character";
 		public const string UserPropertySignUpMethod = "sign_up_method";
 
-		public static string LastEvent { get; private set; }
-
 		public static void SetAnalyticsCollectionEnabled(bool enabled) { Runner.Print("[firebase] collection " + (enabled ? "enabled" : "disabled")); }
 		public static void SetUserProperty(string name, string value) { Runner.Print("[firebase] user property " + name + "=" + value); }
 		public static void SetUserId(string id) { Runner.Print("[firebase] user id " + id); }
@@ -52,7 +50,6 @@ namespace Firebase.Analytics
 
 		static void Log(string name, string parameters)
 		{
-			LastEvent = name;
 			Runner.Print("[firebase] event " + name + parameters);
 		}
 

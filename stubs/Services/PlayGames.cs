@@ -23,11 +23,6 @@ namespace GooglePlayGames
 
 		public static void Activate() { Social.Active = Instance; }
 
-		// Every board that has a score, with its best.
-		public static IReadOnlyDictionary<string, long> BestScores { get { return best; } }
-
-		public static long Best(string board) { return best.TryGetValue(board, out long score) ? score : 0; }
-
 		public ILocalUser localUser { get { return user; } }
 
 		public void ReportScore(long score, string board, Action<bool> callback)
@@ -47,11 +42,8 @@ namespace GooglePlayGames
 
 	public class PlayGamesLocalUser : ILocalUser
 	{
-		public bool authenticated { get; private set; }
-
 		public void Authenticate(Action<bool> callback)
 		{
-			authenticated = true;
 			Runner.Print("[ranking] local player signed in");
 			if (callback != null) callback(true);
 		}

@@ -42,7 +42,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 
 		public GameObject(string name) : this(name, typeof(Transform)) { }
 
@@ -126,7 +125,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } }
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 	}
