@@ -112,25 +112,20 @@ static class Scenes
 		Live(fader);
 	}
 
-	static StartMenu StartButton(GameObject parent, string name, StartMng manage, float z, params GameObject[] inst)
+	// A tappable button with its menu script; every menu script has manage, InstObj and Back.
+	static T Menu<T>(GameObject parent, string name, float z, bool active, object manage, object inst) where T : MonoBehaviour
 	{
-		GameObject go = Tappable(parent, name, z);
-		StartMenu menu = go.AddComponent<StartMenu>();
-		menu.manage = manage;
-		menu.InstObj = inst;
-		menu.Back = Back(go);
+		GameObject go = Tappable(parent, name, z, active);
+		T menu = go.AddComponent<T>();
+		typeof(T).GetField("manage").SetValue(menu, manage);
+		typeof(T).GetField("InstObj").SetValue(menu, inst);
+		typeof(T).GetField("Back").SetValue(menu, Back(go));
 		return menu;
 	}
 
-	static ModalMenu ModalButton(GameObject parent, string name, StartMng manage, float z, params GameObject[] inst)
-	{
-		GameObject go = Tappable(parent, name, z);
-		ModalMenu menu = go.AddComponent<ModalMenu>();
-		menu.manage = manage;
-		menu.InstObj = inst;
-		menu.Back = Back(go);
-		return menu;
-	}
+	static StartMenu StartButton(GameObject parent, string name, StartMng manage, float z, params GameObject[] inst) { return Menu<StartMenu>(parent, name, z, true, manage, inst); }
+
+	static ModalMenu ModalButton(GameObject parent, string name, StartMng manage, float z, params GameObject[] inst) { return Menu<ModalMenu>(parent, name, z, true, manage, inst); }
 
 	static GameObject Modal(GameObject parent, string name, StartMng manage, float z)
 	{
@@ -144,14 +139,10 @@ static class Scenes
 	{
 		GameObject[] buttons = new GameObject[6];
 		for (int i = 2; i < 6; i++) {
-			GameObject go = Tappable(modal, prefix + i, z);
+			StartMenu menu = StartButton(modal, prefix + i, manage, z);
+			GameObject go = menu.gameObject;
 			go.GetComponent<BoxCollider2D>().enabled = false;
-			GameObject lockObj = Show(Picture(go, "Lock", "Lock"), prefix + i).gameObject;
-			GameObject label = Picture(go, "Label", i + "Chars").gameObject;
-			StartMenu menu = go.AddComponent<StartMenu>();
-			menu.manage = manage;
-			menu.InstObj = new GameObject[] { lockObj, label };
-			menu.Back = Back(go);
+			menu.InstObj = new GameObject[] { Show(Picture(go, "Lock", "Lock"), prefix + i).gameObject, Picture(go, "Label", i + "Chars").gameObject };
 			buttons[i] = go;
 		}
 		return buttons;
@@ -321,15 +312,7 @@ static class Scenes
 
 	static Text Label(Button b) { return System.Linq.Enumerable.ElementAt(Runner.Tree(b.gameObject), 1).GetComponent<Text>(); }
 
-	static GmMenu MenuButton(GameObject parent, string name, GmMng manage, GameObject inst, bool active = true)
-	{
-		GameObject go = Tappable(parent, name, -1.1f, active);
-		GmMenu menu = go.AddComponent<GmMenu>();
-		menu.manage = manage;
-		menu.InstObj = inst;
-		menu.Back = Back(go);
-		return menu;
-	}
+	static GmMenu MenuButton(GameObject parent, string name, GmMng manage, GameObject inst, bool active = true) { return Menu<GmMenu>(parent, name, -1.1f, active, manage, inst); }
 
 	static GameObject BattlePrefab(GameObject result)
 	{
@@ -380,15 +363,7 @@ static class Scenes
 		return root;
 	}
 
-	static ResultMenu ResultButton(GameObject parent, string name, ResultMng manage, bool active, params GameObject[] inst)
-	{
-		GameObject go = Tappable(parent, name, -1.6f, active);
-		ResultMenu menu = go.AddComponent<ResultMenu>();
-		menu.manage = manage;
-		menu.InstObj = inst;
-		menu.Back = Back(go);
-		return menu;
-	}
+	static ResultMenu ResultButton(GameObject parent, string name, ResultMng manage, bool active, params GameObject[] inst) { return Menu<ResultMenu>(parent, name, -1.6f, active, manage, inst); }
 
 	static GameObject ResultPrefab(GameObject collection)
 	{
@@ -424,11 +399,7 @@ static class Scenes
 
 	static ClctMenu CollectionButton(GameObject parent, string name, ClctMng manage, bool active, params GameObject[] inst)
 	{
-		GameObject go = Tappable(parent, name, -2.1f, active);
-		ClctMenu menu = go.AddComponent<ClctMenu>();
-		menu.manage = manage;
-		menu.InstObj = inst;
-		menu.Back = Back(go);
+		ClctMenu menu = Menu<ClctMenu>(parent, name, -2.1f, active, manage, inst);
 		menu.Back.enabled = false;
 		return menu;
 	}
@@ -456,10 +427,11 @@ static class Scenes
 			mng.BotBtns[i].GetComponent<BoxCollider2D>().enabled = i < 3;
 		}
 		CollectionButton(rhymes, "SearchBtn", mng, true, list);
-		for (int i = 0; i < DataMng.letter.Length; i++) CollectionButton(rhymes, "Char" + i, mng, true, list).Back.enabled = false;
+		for (int i = 0; i < DataMng.letter.Length; i++) CollectionButton(rhymes, "Char" + i, mng, true, list);
 
 		for (int i = 0; i < 4; i++) {
-			GameObject button = Tappable(tracks, "PlayBtn" + i, -2.1f);
+			ClctMenu menu = CollectionButton(tracks, "PlayBtn" + i, mng, true);
+			GameObject button = menu.gameObject;
 			button.GetComponent<BoxCollider2D>().enabled = false;
 			GameObject[] parts = new GameObject[7];
 			string[] arts = { "PlayBase", "Track" + i, "Jacket", "PlayIcon", "StopIcon", "Frame", "Lock" };
@@ -468,11 +440,7 @@ static class Scenes
 			Show(parts[3].GetComponent<SpriteRenderer>(), "play");
 			Show(parts[4].GetComponent<SpriteRenderer>(), "stop");
 			Show(parts[6].GetComponent<SpriteRenderer>(), "locked");
-			ClctMenu menu = button.AddComponent<ClctMenu>();
-			menu.manage = mng;
 			menu.InstObj = parts;
-			menu.Back = Back(button);
-			menu.Back.enabled = false;
 		}
 		return root;
 	}
