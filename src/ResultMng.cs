@@ -24,6 +24,11 @@ public class ResultMng : MonoBehaviour {
     string[] alertBtns;
 
     void Awake(){
+        // This dialog text is Japanese and is shown to the player as it is written.
+        alertTitle = "レビューのお願い";
+        alertText = "そろそろ韻に慣れてきましたか？\r\nストアのレビューで君のライミングを披露しよう！\r\n★5のお礼に100コインプレゼント！";
+        alertBtns = new string[]{"レビュー投稿","絶対しない!!","まだ早い！"};
+        DialogManager.Instance.SetLabel(alertBtns[0],alertBtns[2],alertBtns[2]);
         AdMobManager.rsltMng = this;
         clearFlag = false;
         coin = ZPlayerPrefs.GetInt("recCoinCnt");
@@ -165,7 +170,8 @@ public class ResultMng : MonoBehaviour {
 
     void EveryplayCtr(){
         if(DataMng.GmMode == "Flash"){
-            Everyplay.SetMetadata("[FLASH] Score: ",GmMngFls.Score + "/" + DataMng.GmQueCnt);
+            // A cleared flash round has already raised GmQueCnt, so it reports one less.
+            Everyplay.SetMetadata("[FLASH] Score: ",GmMngFls.Score + "/" + (clearFlag ? DataMng.GmQueCnt - 1 : DataMng.GmQueCnt));
         }
         if(DataMng.GmMode == "Battle"){
             Everyplay.SetMetadata("[BATTLE] Score: ",GmMng.Score);
@@ -173,13 +179,6 @@ public class ResultMng : MonoBehaviour {
         Everyplay.ShowSharingModal();
     }
 
-    void Start() {
-        // This dialog text is Japanese and is shown to the player as it is written.
-        alertTitle = "レビューのお願い";
-        alertText = "そろそろ韻に慣れてきましたか？\r\nストアのレビューで君のライミングを披露しよう！\r\n★5のお礼に100コインプレゼント！";
-        alertBtns = new string[]{"レビュー投稿","絶対しない!!","まだ早い！"};
-        DialogManager.Instance.SetLabel(alertBtns[0],alertBtns[2],alertBtns[2]);
-    }
     IEnumerator CoinPlus(){
         yield return new WaitForSeconds(1f);
         while(true){

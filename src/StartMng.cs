@@ -487,8 +487,8 @@ public class StartMng : MonoBehaviour {
 	/// </summary>
 	private IEnumerator OutAd() {
 		OutAdObj.SetActive(false);
-		OutAdNo = UnityEngine.Random.Range(0, OutAdUrl.Length);
 		if (Application.internetReachability == NetworkReachability.NotReachable) { yield break; }
+		OutAdNo = UnityEngine.Random.Range(0, OutAdUrl.Length);
 		WWW www = new WWW("https://ads.example/appli/InRhythm/AppImg/"+OutAdNo+".png");
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error)) {

@@ -44,6 +44,7 @@ public class FlashTests
 	public void PerfectRoundShowsThemesThenClearsToResultWhoseNextStartsALongerGame()
 	{
 		using Play play = new Play();
+		play.Do("tap ManageBtn", "tap RecBtn", "tap ManageModal/CloseBtn", "wait 1");
 		Assert.Contains("FlashModal/QueDig 004", Start(play));
 		Assert.Equal(2, GmMngFls.ChrCnt);
 		// Memorize: each theme with its reading on beats 0 and 2, then 4, 3, 2, 1 on the beats.
@@ -66,6 +67,7 @@ public class FlashTests
 		WaitForResult(play);
 		string result = play.Do("wait 2", "show");
 		Assert.Contains("ScrText \"4/4\"", result);
+		Assert.Contains("[everyplay] metadata [FLASH] Score: 4/4", play.Out.ToString());
 		Assert.Contains("record:CLEAR", result);
 		Assert.Contains("ResultScene/NextBtn", result);
 		Assert.DoesNotContain("RetryBtn", result);
@@ -87,6 +89,7 @@ public class FlashTests
 	public void WrongTapOrNoAnswerByTheNextBarEndsTheRound()
 	{
 		using Play play = new Play();
+		play.Do("tap ManageBtn", "tap RecBtn", "tap ManageModal/CloseBtn", "wait 1");
 		Start(play);
 		Answer(play, 1, true);
 		Answer(play, 2, false);
@@ -94,6 +97,7 @@ public class FlashTests
 		WaitForResult(play);
 		string result = play.Screen();
 		Assert.Contains("ScrText \"1/4\"", result);
+		Assert.Contains("[everyplay] metadata [FLASH] Score: 1/4", play.Out.ToString());
 		Assert.Contains("ResultScene/RetryBtn", result);
 		Assert.DoesNotContain("NextBtn", result);
 		Assert.DoesNotContain("record:", result);

@@ -65,6 +65,7 @@ public class LaunchTests
 		string screen = play.Do("answer yes", "wait 3", "show");
 		Assert.Contains("StartScene/CoinDig 0", screen);
 		Assert.DoesNotContain("OutAdObj", screen);
+		Assert.DoesNotContain("Exception", play.Out.ToString());
 		Assert.Equal(Words(Play.Folder("Resources/WordDataX.json"), 5), WordDb.json["Chara5"].Count);
 		Assert.Equal(2, CmnMng.InstWaitCnt);
 	}

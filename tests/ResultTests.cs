@@ -88,7 +88,9 @@ public class ResultTests
 				Assert.Contains("[everyplay] sharing modal shown", round + n == 1 ? Result(play) : Retry(play));
 				Assert.Null(DialogManager.Instance.Open);
 			}
-			Assert.DoesNotContain("sharing modal", Retry(play));
+			string prompt = Retry(play);
+			Assert.DoesNotContain("sharing modal", prompt);
+			Assert.Contains("[dialog] レビューのお願い: そろそろ韻に慣れてきましたか？ ストアのレビューで君のライミングを披露しよう！", prompt);
 			Assert.NotNull(DialogManager.Instance.Open);
 			string answer = play.Do(round == 0 ? "answer no" : "answer yes", "wait 3");
 			Assert.Contains("[everyplay] sharing modal shown", answer);
