@@ -157,9 +157,4 @@ static class Build
 		for (int i = 0; i < count; i++) list[i] = Picture(parent, prefix + i, art, alpha).gameObject;
 		return list;
 	}
-
-	public static SpriteRenderer[] Renderers(GameObject[] objects)
-	{
-		return System.Array.ConvertAll(objects, o => o.GetComponent<SpriteRenderer>());
-	}
 }

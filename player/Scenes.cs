@@ -229,7 +229,6 @@ static class Scenes
 		return root;
 	}
 
-	// The parts both games share.
 	// The parts both games share, under the field names of GmMng and GmMngFls.
 	class Stage
 	{

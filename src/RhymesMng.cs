@@ -34,17 +34,18 @@ public class RhymesMng : MonoBehaviour {
     /// only letter is read.
     /// </summary>
     public void init() {
-        if (mode == "母音")
-        for (int j = 0; j < rhymes.Length; j++) {
-            if (rhymes[j] != 9) {
-                if (rhymes[j] == 5) {
-                    letter += DataMng.letter[DataMng.letter.Length - 1];
-                    // The pattern key stores each vowel as a digit from 1 to 6. For example, slots
-                    // {0,2,9,9,9} give "13".
-                    rhyme += 6;
-                } else {
-                    letter += DataMng.letter[rhymes[j]];
-                    rhyme += rhymes[j] + 1;
+        if (mode == "母音") {
+            for (int j = 0; j < rhymes.Length; j++) {
+                if (rhymes[j] != 9) {
+                    if (rhymes[j] == 5) {
+                        letter += DataMng.letter[DataMng.letter.Length - 1];
+                        // The pattern key stores each vowel as a digit from 1 to 6. For example, slots
+                        // {0,2,9,9,9} give "13".
+                        rhyme += 6;
+                    } else {
+                        letter += DataMng.letter[rhymes[j]];
+                        rhyme += rhymes[j] + 1;
+                    }
                 }
             }
         }
@@ -62,13 +63,14 @@ public class RhymesMng : MonoBehaviour {
                     }
                 }
             }
-        } else
-        // Words are bucketed by pattern length. The count for each bucket comes from PlayerPrefs
-        // key setWordCnt plus the length.
-        for (int j = 0; j < PlayerPrefs.GetInt("setWordCnt" + rhyme.Length); j++) {
-            if (WordDb.chrAllList[rhyme.Length][0][j] == rhyme) {
-                wordList.Add(WordDb.chrAllList[rhyme.Length][1][j]);
-                readList.Add(WordDb.chrAllList[rhyme.Length][2][j]);
+        } else {
+            // Words are bucketed by pattern length. The count for each bucket comes from PlayerPrefs
+            // key setWordCnt plus the length.
+            for (int j = 0; j < PlayerPrefs.GetInt("setWordCnt" + rhyme.Length); j++) {
+                if (WordDb.chrAllList[rhyme.Length][0][j] == rhyme) {
+                    wordList.Add(WordDb.chrAllList[rhyme.Length][1][j]);
+                    readList.Add(WordDb.chrAllList[rhyme.Length][2][j]);
+                }
             }
         }
         string[] words = wordList.ToArray();

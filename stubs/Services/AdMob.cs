@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom, Center }
+	public enum AdPosition { Bottom }
 
 	public class AdSize
 	{
@@ -28,7 +28,7 @@ namespace GoogleMobileAds.Api
 
 	public class AdFailedToLoadEventArgs : EventArgs
 	{
-		public string Message { get; set; }
+		public string Message { get; }
 	}
 
 	public class CustomNativeEventArgs : EventArgs { }

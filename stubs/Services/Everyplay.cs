@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class Everyplay
 {
-	public enum FaceCamPreviewOrigin { TopLeft, TopRight, BottomLeft, BottomRight }
+	public enum FaceCamPreviewOrigin { TopLeft }
 
 	public delegate void ReadyForRecordingDelegate(bool enabled);
 	public delegate void FaceCamRecordingPermissionDelegate(bool granted);

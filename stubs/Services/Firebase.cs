@@ -1,5 +1,5 @@
-// Stand-in for Firebase (app and analytics): dependencies are always available and events are
-// printed; the last event name is kept for tests.
+// Stand-in for Firebase (app and analytics): dependencies are always available; events, user
+// properties and the collection setting are printed.
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Firebase
 {
-	public enum DependencyStatus { Available, UnavailableMissing, UnavailableOther }
+	public enum DependencyStatus { Available, UnavailableOther }
 
 	public class FirebaseApp
 	{

@@ -10,14 +10,9 @@ public enum ActivityType { NOTIFICATION, PremiumCoupon }
 public class SessionM : MonoBehaviour
 {
 	static SessionM instance;
-	static ServiceRegion region;
 	int unclaimed;
 
-	public static void SetServiceRegion(ServiceRegion serviceRegion)
-	{
-		region = serviceRegion;
-		Runner.Print("[sessionm] region " + serviceRegion);
-	}
+	public static void SetServiceRegion(ServiceRegion serviceRegion) { Runner.Print("[sessionm] region " + serviceRegion); }
 
 	public static SessionM GetInstance()
 	{

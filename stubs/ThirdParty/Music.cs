@@ -12,10 +12,9 @@ public class Music : MonoBehaviour
 
 	public struct Timing
 	{
-		public int Bar, Beat, Unit;
+		public int Beat, Unit;
 		internal Timing(int units)
 		{
-			Bar = units / 16;
 			Beat = units / 4 % 4;
 			Unit = units % 4;
 		}

@@ -54,7 +54,7 @@ namespace UnityEngine
 				bool engine = t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
-					if (engine || f.IsPublic || f.IsDefined(typeof(SerializeField))) fields.Add(f);
+					if (engine || f.IsPublic) fields.Add(f);
 				}
 			}
 			cached = fields.ToArray();

@@ -70,11 +70,9 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, name = "Sprite " + texture.width + "x" + texture.height };
+			return new Sprite { name = "Sprite " + texture.width + "x" + texture.height };
 		}
 	}
 
@@ -85,7 +83,7 @@ namespace UnityEngine
 		public bool enabled = true;
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Bilinear }
 
 	public class Texture2D : Object
 	{

@@ -80,14 +80,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components) {
-				if (type.IsInstanceOfType(c) && !c.destroyed && !c.destroyQueued) return c;
-			}
-			return null;
-		}
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)
@@ -106,7 +98,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName) { Runner.Send(this, methodName, null, false, true); }
-		public void SendMessage(string methodName, object value) { Runner.Send(this, methodName, value, true, true); }
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
@@ -124,7 +115,7 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner.transform; } }
-		public override string name { get { return owner.name; } set { owner.name = value; } }
+		public override string name { get { return owner.name; } }
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 	}
@@ -203,9 +194,6 @@ namespace UnityEngine
 		public Vector2 anchoredPosition;
 		public Vector2 sizeDelta;
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute

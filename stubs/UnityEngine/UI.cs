@@ -57,7 +57,7 @@ namespace UnityEngine.UI
 	}
 
 	// Reads a mesh's triangles as a stream of vertices and writes a stream back.
-	public class VertexHelper : IDisposable
+	public class VertexHelper
 	{
 		List<UIVertex> verts = new List<UIVertex>();
 
@@ -83,8 +83,6 @@ namespace UnityEngine.UI
 			mesh.triangles = new int[verts.Count];
 			for (int i = 0; i < verts.Count; i++) mesh.triangles[i] = i;
 		}
-
-		public void Dispose() { }
 	}
 
 	public abstract class BaseMeshEffect : MonoBehaviour
@@ -97,7 +95,6 @@ namespace UnityEngine.UI
 	{
 		public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
 		public Vector2 effectDistance = new Vector2(1f, -1f);
-		public bool useGraphicAlpha = true;
 
 		// Adds a copy of each vertex from start to end, and turns the original into the shadow:
 		// shifted by (x, y) and in the effect colour.
@@ -108,7 +105,7 @@ namespace UnityEngine.UI
 				verts.Add(vt);
 				vt.position = new Vector3(vt.position.x + x, vt.position.y + y, vt.position.z);
 				Color32 c = color;
-				if (useGraphicAlpha) c.a = (byte)(c.a * verts[i].color.a / 255);
+				c.a = (byte)(c.a * verts[i].color.a / 255);
 				vt.color = c;
 				verts[i] = vt;
 			}
