@@ -30,7 +30,7 @@ public class DialogManager
 	void Show(string text, string shown, Action<bool> answer, bool isSubmit)
 	{
 		if (Open != null) Runner.Print("[dialog] (the unanswered dialog is replaced)");
-		Open = text ?? string.Empty;
+		Open = text;
 		callback = answer;
 		submit = isSubmit;
 		string buttons = isSubmit ? "ok" : labels == null ? "yes|no" : "yes=" + labels[0] + "|no=" + labels[1];
