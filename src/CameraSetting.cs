@@ -9,11 +9,12 @@ public class CameraSetting : MonoBehaviour {
 
 	// 独自レイヤー(トランスフォーム)変換の計算に使用
 	public static float pixelsToUnits = 100f;
-	public static float Ratio = (float)Screen.width/(float)Screen.height;
+	public static float Ratio;
 
 	void Awake()
 	{
 		init = false;
+		Ratio = (float)Screen.width/(float)Screen.height;
 		if (SystemInfo.deviceModel.Contains ("iPad"))
 			targetWidth = 768;
 		else

@@ -272,7 +272,7 @@ public class CmnMng : MonoBehaviour{
 		ADGUnitySDK_RC.IsIOSEasyPosition = true;
 		ADGUnitySDK_RC.Horizontal = "CENTER";
 		ADGUnitySDK_RC.Vertical = "BOTTOM";
-		ADGUnitySDK_IS.MessageObjName = this.name;
+		ADGUnitySDK_RC.MessageObjName = this.name;
 
 		// レクタングル（中央）
 		ADGUnitySDK_RCc.AndroidLocationID = "ADG_RECT_ANDROID_ID";
@@ -297,7 +297,7 @@ public class CmnMng : MonoBehaviour{
 			ADGUnitySDK_RCc.Horizontal = "CENTER";
 			ADGUnitySDK_RCc.Vertical = "CENTER";
 		}
-		ADGUnitySDK_IS.MessageObjName = this.name;
+		ADGUnitySDK_RCc.MessageObjName = this.name;
 
 		// インタースティシャル
 		ADGUnitySDK_IS.AndroidInterLocationID = "ADG_INTER_ANDROID_ID";

@@ -134,7 +134,7 @@ public class DataMng : MonoBehaviour{
 				Debug.Log("LanguageSetting: " + Area);
 			} else if (www.isDone) {
 				Dictionary<string, object> jsonData = MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
-				if((string)jsonData["country_code"] != null) {
+				if(jsonData != null && jsonData.ContainsKey("country_code") && (string)jsonData["country_code"] != null) {
 					Area = (string)jsonData["country_code"];
 					Debug.Log("country_code: " + Area);
 				} else {

@@ -289,14 +289,14 @@ public class GmMng : MonoBehaviour {
 		} else {
 			// Walks backward from setWordCnt, so the word list needs at least setWordCnt + 1
 			// entries. kindNoList[1] gets the last index with this kind, and kindNoList[0] gets
-			// one less than the first smaller kind found.
+			// the index after the first smaller kind found.
 			for(int i = PlayerPrefs.GetInt("setWordCnt" + ChrCnt); i > 0;  i --) {
 				if(KindNo == int.Parse((string)WordDb.json["Chara" + ChrCnt][i]["k"]) && !kindNoChk) {
 					kindNoChk = true;
 					kindNoList[1] = i;
 				}
 				if(int.Parse((string)WordDb.json["Chara" + ChrCnt][i]["k"]) < KindNo) {
-					kindNoList[0] = i - 1;
+					kindNoList[0] = i + 1;
 					break;
 				}
 			}
@@ -404,7 +404,8 @@ public class GmMng : MonoBehaviour {
 
 	public void ItemBtnCtr() {
 		for(int i = 0; i < 3; i ++) {
-			if(Coin < this.ItemCoin[i]) {
+			// A running extra-time or hint item keeps its own button off until it ends.
+			if(Coin < this.ItemCoin[i] || (i == 0 && delayFlag) || (i == 1 && answerFlag)) {
 				ItemBtns[i].GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f, 1f);
 				ItemBtns[i].GetComponent<BoxCollider2D>().enabled = false;
 			} else {
@@ -516,7 +517,7 @@ public class GmMng : MonoBehaviour {
 		pauseFlag = true;
 		ThemeWordCanvas.enabled = false;
 		// Timed effects are stopped on pause so they do not expire while the game is paused. Their
-		// flags stay set and are not resumed by PauseResume.
+		// flags stay set, and PauseResume starts them again for their full time.
 		if(feverFlag) {
 			StopCoroutine(feverContinue);
 			SpotLights[3].SetActive(false);
@@ -561,6 +562,9 @@ public class GmMng : MonoBehaviour {
 		PauseBtns[0].SetActive(false);
 		PauseBtns[1].SetActive(false);
 		PauseObj.SetActive(false);
+		if(feverFlag) {feverContinue = FeverEnd(); StartCoroutine(feverContinue);}
+		if(delayFlag) {itemContinue[0] = ItemDelay(); StartCoroutine(itemContinue[0]);}
+		if(answerFlag) {itemContinue[1] = ItemAnswer(); StartCoroutine(itemContinue[1]);}
 		trackMng.Resume();
 	}
 

@@ -155,6 +155,12 @@ public class GmMngFls : MonoBehaviour {
 			iTween.ScaleTo(Crowds[0], iTween.Hash("y", 1, "time", Music.MusicTimeUnit * 8, "easeType", "linear"));
 			iTween.ScaleTo(Speakers, iTween.Hash("y", 1, "time", Music.MusicTimeUnit * 8, "easeType", "linear"));
 
+			// キャラ指定
+			// In max-character mode the character count is rolled between 2 and 5 once, before the
+			// themes are drawn, so the themes and the balloons come from the same list.
+			if (maxChrFlag) {
+				ChrCnt = Random.Range(2, 6);
+			}
 			// The upper bound of Random.Range(int, int) is exclusive, so the last entry for the
 			// character is never chosen as a theme.
 			for (int i = 0; i < ThemeNo.Length; i++) {
@@ -194,13 +200,6 @@ public class GmMngFls : MonoBehaviour {
 	/// that switches to the interval and shows the first countdown value.
 	/// </summary>
 	public void ChangeTheme() {
-		// キャラ指定
-		if (maxChrFlag) {
-			// In max-character mode the character set is re-rolled between 2 and 5 on every call.
-			// ThemeNo was drawn for the ChrCnt in use at intro, so an index can point at a
-			// different character's list.
-			ChrCnt = Random.Range(2, 6);
-		}
 		if (QueCnt != DataMng.GmQueCnt) {
 			string tStr = (string)WordDb.json["Chara" + ChrCnt][ThemeNo[QueCnt]]["t"];
 			ThemeWordText.text = (string)WordDb.json["Chara" + ChrCnt][ThemeNo[QueCnt]]["t"] + "\n<size=40>" + (string)WordDb.json["Chara" + ChrCnt][ThemeNo[QueCnt]]["r"] + "</size>";
@@ -409,11 +408,13 @@ public class GmMngFls : MonoBehaviour {
 		if (GameObject.FindGameObjectsWithTag("Baloon") != null) {
 			GameObject[] bloons = GameObject.FindGameObjectsWithTag("Baloon");
 			for (int i = 0; i < bloons.Length; i++) {
-				if (bloons[i].GetComponent<iTween>() != null) {
+				if (bloons[i] != null && bloons[i].GetComponent<iTween>() != null) {
 					Destroy(bloons[i].GetComponent<iTween>());
 					yield return new WaitForEndOfFrame();
 				}
-				bloons[i].GetComponent<WordMngFls>().DispCtr();
+				if (bloons[i] != null) {
+					bloons[i].GetComponent<WordMngFls>().DispCtr();
+				}
 			}
 		}
 		ItemBtnCtr();

@@ -45,7 +45,15 @@ public class PurchaseMng : MonoBehaviour, IStoreListener
     restoreFlag = false;
     restoreSuccess = false;
     Debug.Log("Purchase Start id: " + id );
-    if (id == NonConsumableID)
+    // ストア未初期化: 決済失敗として終了
+    if (storeController == null)
+    {
+      DialogManager.Instance.ShowSubmitDialog(alertText[2],
+      delegate(bool click)
+      {
+        startMng.PurchaseEnd("PurchaseFailed");
+      });
+    }else if (id == NonConsumableID)
     {
       purchaseFlag = true;
       itemID = id;

@@ -462,8 +462,8 @@ public class StartMng : MonoBehaviour {
 
 	public void FreeCoinCtr()
 	{
-		// Only the first video mutes the music, and only while setSoundFlag is 0.
-		if (videoCnt == 0 && PlayerPrefs.GetInt("setSoundFlag")==0) {GetComponent<AudioSource>().volume = 0;}
+		// Each video mutes the music while setSoundFlag is 0; RewardCtr turns it back up.
+		if (PlayerPrefs.GetInt("setSoundFlag")==0) {GetComponent<AudioSource>().volume = 0;}
 		videoCnt++;
 		AdstirVideoReward.Show(1);
 	}
@@ -505,10 +505,11 @@ public class StartMng : MonoBehaviour {
 				File.WriteAllBytes ("/Users/developer/Documents/Unity/INTORHYTHM/AppImg.png", www.bytes);
 				imagePath = "/Users/developer/Documents/Unity/INTORHYTHM/AppImg.png";
 			}
-			var texture = Functions.ReadTexture(imagePath, www.texture.width, www.texture.height);
+			Texture2D wwwTexture = www.texture;
+			var texture = Functions.ReadTexture(imagePath, wwwTexture.width, wwwTexture.height);
 			OutAdObj.GetComponent<SpriteRenderer>().sprite = Sprite.Create(
 					texture, 
-					new Rect(0f, 0f, (float)www.texture.width, (float)www.texture.height), 
+					new Rect(0f, 0f, (float)wwwTexture.width, (float)wwwTexture.height), 
 					new Vector2(0.5f, 0.5f), 
 					100f);
 			OutAdObj.SetActive(true);

@@ -82,9 +82,12 @@ public class WordDb : MonoBehaviour {
 			// リソースフォルダ内のデータをjsonに変換
 			NonDataEdit();
 		} else {
-			// The cached JSON reuses the setWordCnt counts stored with it; ListMake reads those
-			// counts, not the JSON lengths.
+			// The counts are taken again from the cached JSON, since a failed update since then
+			// stores the bundled resource's counts; ListMake reads those counts.
 			json = JSONNode.Parse(ZPlayerPrefs.GetString("setWord"));
+			for (int i = 2; i < 6; i++) {
+				PlayerPrefs.SetInt ("setWordCnt" + i, json ["Chara" + i].Count-1);
+			}
 			loadMng.Receiver ();
 			ListMake ();
 		}

@@ -100,7 +100,7 @@ public class BattleTests
 	public void ItemsCostCoinsAndGreyOutWhenShort()
 	{
 		using Play play = new Play();
-		ZPlayerPrefs.SetInt("recCoinCnt", 350);
+		ZPlayerPrefs.SetInt("recCoinCnt", 400);
 		string start = play.Do("tap BattleBtn", "tap BattleModal/StartBtn", "wait 6", "show");
 		Assert.Contains("Menus/ItemBtn1", start);
 		Assert.DoesNotContain("ItemBtn2", start);
@@ -108,11 +108,11 @@ public class BattleTests
 		Tap(play, false);
 		string life = play.Do("tap ItemBtn2", "show");
 		Assert.Equal(3, Count(life, "heart:Heart"));
-		Assert.Contains("GameScene/CoinDig 150", life);
-		Assert.Equal(150, ZPlayerPrefs.GetInt("recCoinCnt"));
+		Assert.Contains("GameScene/CoinDig 200", life);
+		Assert.Equal(200, ZPlayerPrefs.GetInt("recCoinCnt"));
 
 		play.Do("tap ItemBtn1");
-		Assert.Equal(50, ZPlayerPrefs.GetInt("recCoinCnt"));
+		Assert.Equal(100, ZPlayerPrefs.GetInt("recCoinCnt"));
 		Assert.Equal(0.4f, Play.Find("ItemBtn1").GetComponent<SpriteRenderer>().color.r);
 		int balloons = 0;
 		for (float t = 0; t < Music.MusicTimeUnit * 15; t += 0.02f) {
@@ -122,17 +122,19 @@ public class BattleTests
 		Assert.True(balloons > 0);
 
 		play.Do("wait 3", "tap ItemBtn0");
-		Assert.Equal(0, ZPlayerPrefs.GetInt("recCoinCnt"));
+		Assert.Equal(50, ZPlayerPrefs.GetInt("recCoinCnt"));
 		WordMng[] before = Balloons(), now;
 		while ((now = Balloons().Except(before).ToArray()).Length == 0) Game.Execute("wait 0.02");
 		float shown = Time.time;
 		while (now[0].BtnText.color.a > 0.99f) Game.Execute("wait 0.02");
 		Assert.InRange(Time.time - shown, Music.MusicTimeUnit * 16, Music.MusicTimeUnit * 17);
 
-		string broke = play.Do("tap ItemBtn0", "show");
-		Assert.DoesNotContain("ItemBtn", broke);
-		Assert.Contains("GameScene/CoinDig 0", broke);
-		Assert.Equal(0, ZPlayerPrefs.GetInt("recCoinCnt"));
+		// While the extra time runs its button stays off, also when a wrong tap refreshes the buttons.
+		string busy = play.Do("tap ItemBtn0", "show");
+		Assert.DoesNotContain("ItemBtn", busy);
+		Assert.Contains("GameScene/CoinDig 50", busy);
+		Assert.DoesNotContain("ItemBtn", Tap(play, false));
+		Assert.Equal(50, ZPlayerPrefs.GetInt("recCoinCnt"));
 	}
 
 	[Fact]
@@ -144,6 +146,7 @@ public class BattleTests
 		Assert.Contains("rec:REC", playing);
 		Assert.Contains("[everyplay] recording started", playing);
 
+		play.Do("tap ItemBtn0");
 		string paused = play.Do("tap PauseBtn", "show");
 		Assert.Contains("pause:PauseRect", paused);
 		Assert.Contains("[ad] ADG centre rectangle", paused);
@@ -159,6 +162,10 @@ public class BattleTests
 		while (GmMng.pauseFlag) Game.Execute("wait 0.02");
 		Assert.Equal(3, Music.Just.Beat);
 		Assert.Contains("ThemeWord", play.Do("wait 1", "show"));
+		// The extra time stopped by the pause runs again and ends.
+		Assert.True(GmMng.delayFlag);
+		Assert.Contains("Menus/ItemBtn0", play.Do("wait " + Music.MusicTimeUnit * 64, "show"));
+		Assert.False(GmMng.delayFlag);
 
 		// The app goes to the background and back, and the player resumes before the fade would end.
 		Assert.Contains("GameScene/ResumeBtn", play.Do("pause", "resume", "show"));

@@ -47,6 +47,7 @@ public class LaunchTests
 		foreach (string f in Directory.GetFiles(Play.Folder("server"))) File.Copy(f, Path.Combine(server, Path.GetFileName(f)));
 		File.WriteAllText(Path.Combine(server, "Property_v2.php"), File.ReadAllText(Path.Combine(server, "Property_v2.php")).Replace("\"DbVer2\":\"1\"", "\"DbVer2\":\"2\""));
 		File.WriteAllText(Path.Combine(server, "WordDataX.json"), "{\"Chara2\":[]}");
+		File.WriteAllText(Path.Combine(server, "ipcheck.php"), "<html>Service Unavailable</html>");
 		play.Restart(server: server);
 		Assert.NotNull(DialogManager.Instance.Open);
 		play.Do("answer yes", "wait 3");
@@ -54,6 +55,11 @@ public class LaunchTests
 		Assert.Equal(cache, ZPlayerPrefs.GetString("setWord"));
 		Assert.Equal(1, PlayerPrefs.GetInt("recDbVer"));
 		Assert.Equal("MainScene", Runner.SceneName);
+		Assert.DoesNotContain("Exception", play.Out.ToString());
+		// The next start is no update: the cached words come back with their own counts.
+		play.Restart();
+		Assert.Equal(Words(Play.Folder("server/WordDataX.json"), 2), WordDb.json["Chara2"].Count);
+		Assert.Equal(WordDb.json["Chara2"].Count - 1, PlayerPrefs.GetInt("setWordCnt2"));
 	}
 
 	[Fact]

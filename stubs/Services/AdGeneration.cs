@@ -17,7 +17,7 @@ public static class ADGUnitySDK_BN
 
 public static class ADGUnitySDK_RC
 {
-	public static string AndroidLocationID, IOSLocationID, AdType, Horizontal, Vertical;
+	public static string AndroidLocationID, IOSLocationID, AdType, Horizontal, Vertical, MessageObjName;
 	public static float Scale;
 	public static int Width, Height;
 	public static bool IsIOSEasyPosition;
@@ -30,7 +30,7 @@ public static class ADGUnitySDK_RC
 
 public static class ADGUnitySDK_RCc
 {
-	public static string AndroidLocationID, IOSLocationID, AdType, Horizontal, Vertical;
+	public static string AndroidLocationID, IOSLocationID, AdType, Horizontal, Vertical, MessageObjName;
 	public static float Scale;
 	public static int Width, Height;
 	public static int[] Margin;
