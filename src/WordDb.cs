@@ -82,8 +82,8 @@ public class WordDb : MonoBehaviour {
 			// リソースフォルダ内のデータをjsonに変換
 			NonDataEdit();
 		} else {
-			// The counts are taken again from the cached JSON, since a failed update since then
-			// stores the bundled resource's counts; ListMake reads those counts.
+			// A failed update since the cache was written stores the bundled resource's counts, so
+			// ListMake gets the counts of the cached JSON again here.
 			json = JSONNode.Parse(ZPlayerPrefs.GetString("setWord"));
 			for (int i = 2; i < 6; i++) {
 				PlayerPrefs.SetInt ("setWordCnt" + i, json ["Chara" + i].Count-1);

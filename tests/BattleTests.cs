@@ -164,7 +164,7 @@ public class BattleTests
 		Assert.Contains("ThemeWord", play.Do("wait 1", "show"));
 		// The extra time stopped by the pause runs again and ends.
 		Assert.True(GmMng.delayFlag);
-		Assert.Contains("Menus/ItemBtn0", play.Do("wait " + Music.MusicTimeUnit * 64, "show"));
+		Assert.Contains("Menus/ItemBtn0", play.Do(System.FormattableString.Invariant($"wait {Music.MusicTimeUnit * 64}"), "show"));
 		Assert.False(GmMng.delayFlag);
 
 		// The app goes to the background and back, and the player resumes before the fade would end.
