@@ -14,7 +14,7 @@ public class CameraSetting : MonoBehaviour {
 	void Awake()
 	{
 		init = false;
-		Ratio = (float)Screen.width/(float)Screen.height;
+		Ratio = (float)Screen.width/Screen.height;
 		if (SystemInfo.deviceModel.Contains ("iPad"))
 			targetWidth = 768;
 		else
@@ -22,7 +22,7 @@ public class CameraSetting : MonoBehaviour {
 
 		// Example: 640x1136 gives cameraNum 1136 and size 5.68. iPad 768x1024 gives 1024 and size
 		// 5.12.
-		int cameraNum = Mathf.RoundToInt(((float)targetWidth / (float)Screen.width) * Screen.height);
+		int cameraNum = Mathf.RoundToInt(((float)targetWidth / Screen.width) * Screen.height);
 		camera.orthographicSize = cameraNum / pixelsToUnits / 2;
 
 		// UI関連情報取得
@@ -37,7 +37,7 @@ public class CameraSetting : MonoBehaviour {
 	{
 		// onGUIの中では上手くいかない
 		if (init) {
-			int cameraNum = Mathf.RoundToInt (((float)targetWidth / (float)Screen.width) * Screen.height);
+			int cameraNum = Mathf.RoundToInt (((float)targetWidth / Screen.width) * Screen.height);
 			camera.orthographicSize = cameraNum / pixelsToUnits / 2;
 		}
 	}

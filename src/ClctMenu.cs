@@ -26,13 +26,13 @@ public class ClctMenu : MonoBehaviour {
         } else if (name != "CloseBtn" && name.IndexOf("Char") == -1) {
             // Plain sprite buttons cache their own colour here so the press and release alpha
             // changes (255 and 128) keep the original RGB.
-            color = (Color32)gameObject.GetComponent<SpriteRenderer>().color;
+            color = gameObject.GetComponent<SpriteRenderer>().color;
         }
     }
 
     void PlayBtnCtr() {
         int no = int.Parse(name.Replace("PlayBtn", string.Empty));
-        color = (Color32)InstObj[0].GetComponent<SpriteRenderer>().color;
+        color = InstObj[0].GetComponent<SpriteRenderer>().color;
         // A track with trackClct 0 is locked: its six parts are dimmed to alpha 153 (60%), and the
         // collider is left as the scene set it.
         if (DataMng.trackClct[no] == 0) {
@@ -120,7 +120,7 @@ public class ClctMenu : MonoBehaviour {
             if (name.IndexOf("Char") != -1) {
                 int no = int.Parse(name.Replace("Char", string.Empty));
                 GameObject obj;
-                obj = Instantiate(InstObj[0]) as GameObject;
+                obj = Instantiate(InstObj[0]);
                 obj.GetComponent<RhymesMng>().mode = "頭文字";
                 obj.GetComponent<RhymesMng>().letter = DataMng.letter[no];
                 obj.GetComponent<RhymesMng>().init();
@@ -152,7 +152,7 @@ public class ClctMenu : MonoBehaviour {
                     }
                 }
                 GameObject obj;
-                obj = Instantiate(InstObj[0]) as GameObject;
+                obj = Instantiate(InstObj[0]);
                 obj.GetComponent<RhymesMng>().mode = "母音";
                 // This passes the live CharNos array, not a copy, so later arrow taps also change
                 // the results object's rhymes.

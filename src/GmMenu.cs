@@ -8,7 +8,7 @@ public class GmMenu : MonoBehaviour {
   private bool clickFlag = false;
 
   void Awake(){
-    color = (Color32)this.gameObject.GetComponent<SpriteRenderer>().color;
+    color = this.gameObject.GetComponent<SpriteRenderer>().color;
   }
 
   // タップしたとき

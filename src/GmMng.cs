@@ -262,7 +262,7 @@ public class GmMng : MonoBehaviour {
 		ThemeWordText.text = (string)WordDb.json["Chara" + ChrCnt][ThemeNo]["t"] + "\n<size=40>" + (string)WordDb.json["Chara" + ChrCnt][ThemeNo]["r"] + "</size>";
 		//ゲージ用
 		KindNo = int.Parse((string)WordDb.json["Chara" + ChrCnt][ThemeNo]["k"]);
-		yield return new WaitForSeconds((float)Music.MusicTimeUnit * 4);
+		yield return new WaitForSeconds(Music.MusicTimeUnit * 4);
 		ThemeWordText.enabled = true;
 		changeFlag = false;
 	}
@@ -313,7 +313,7 @@ public class GmMng : MonoBehaviour {
 			if(System.Array.IndexOf(dispNo , dNo) < 0) {break;}
 		}
 		dispNo[no] = dNo;
-		GameObject baloon = (GameObject)Instantiate(AnswerObj);
+		GameObject baloon = Instantiate(AnswerObj);
 		wordMng = baloon.GetComponent<WordMng>();
 		wordMng.manage = this;
 		wordMng.trackMng = this.trackMng;
@@ -455,7 +455,7 @@ public class GmMng : MonoBehaviour {
 		ItemBtns[0].GetComponent<BoxCollider2D>().enabled = false;
 		// The extra-time item lasts 64 time units, for example 16 bars of 4 beats. The hint item
 		// below lasts 16 units.
-		yield return new WaitForSeconds((float)Music.MusicTimeUnit * 16 * 4);
+		yield return new WaitForSeconds(Music.MusicTimeUnit * 16 * 4);
 		delayFlag = false;
 		ItemBtnCtr();
 	}
@@ -464,7 +464,7 @@ public class GmMng : MonoBehaviour {
 		answerFlag = true;
 		ItemBtns[1].GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f, 1f);
 		ItemBtns[1].GetComponent<BoxCollider2D>().enabled = false;
-		yield return new WaitForSeconds((float)Music.MusicTimeUnit * 16);
+		yield return new WaitForSeconds(Music.MusicTimeUnit * 16);
 		answerFlag = false;
 		ItemBtnCtr();
 	}
@@ -490,9 +490,9 @@ public class GmMng : MonoBehaviour {
 	IEnumerator FeverEnd() {
 		// Fever runs for 64 units, then the board fades out over 4 more. Only after that are the
 		// spots reset and hidden.
-		yield return new WaitForSeconds((float)Music.MusicTimeUnit * 16 * 2 * 2);
+		yield return new WaitForSeconds(Music.MusicTimeUnit * 16 * 2 * 2);
 		iTween.ColorTo(InfoText, iTween.Hash("a", 0, "time", Music.MusicTimeUnit * 4, "easeType", "linear"));
-		yield return new WaitForSeconds((float)Music.MusicTimeUnit * 4);
+		yield return new WaitForSeconds(Music.MusicTimeUnit * 4);
 		for(int i = 0; i < 4; i ++) {
 			// Spots are reset to the angles captured in Awake, so the next fever starts its swing
 			// from the same pose.
@@ -659,8 +659,8 @@ public class GmMng : MonoBehaviour {
 	}
 
 	public void GameOver() {
-		float gmTime = (float)Music.MusicTimeUnit * 16;
-		float gmSlpTime = (float)Music.MusicTimeUnit * 8;
+		float gmTime = Music.MusicTimeUnit * 16;
+		float gmSlpTime = Music.MusicTimeUnit * 8;
 		if(feverFlag) {
 			StopCoroutine(feverContinue);
 			SpotLights[3].SetActive(false);
@@ -706,7 +706,7 @@ public class GmMng : MonoBehaviour {
 
 		}
 		yield return new WaitForSeconds(0.4f);
-		GameObject result = (GameObject)Instantiate(ResultScene);
+		GameObject result = Instantiate(ResultScene);
 		result.GetComponent<ResultMng>().parent = gameObject;
 		result.transform.parent = gameObject.transform;
 	}

@@ -539,8 +539,8 @@ public class GmMngFls : MonoBehaviour {
 	}
 
 	public void GameOver() {
-		float fTime = (float)Music.MusicTimeUnit * 16;
-		float fTime2 = (float)Music.MusicTimeUnit * 8;
+		float fTime = Music.MusicTimeUnit * 16;
+		float fTime2 = Music.MusicTimeUnit * 8;
 
 		InfoText.GetComponent<SpriteRenderer>().sprite = BrdTextsInfo[7];
 		iTween.ColorTo(InfoText, iTween.Hash("a", 1, "time", 0));

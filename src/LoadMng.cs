@@ -29,7 +29,7 @@ public class LoadMng : MonoBehaviour
         float t = 1.0f;
         yield return new WaitForSeconds(t);
         manage.EveryplayInit();
-        iTween.ColorTo(Loading, iTween.Hash(new object[] { "time", t, "a", 0, "easeType", "linear" }));
+        iTween.ColorTo(Loading, iTween.Hash("time", t, "a", 0, "easeType", "linear"));
         yield return new WaitForSeconds(t);
 
         SceneManager.LoadScene("MainScene");

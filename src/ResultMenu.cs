@@ -85,7 +85,7 @@ public class ResultMenu : MonoBehaviour
                         CmnMng.AdMobHide("RC");
                         manage.IndexText.enabled = false;
                         manage.ScrText.enabled = false;
-                        GameObject clct = Instantiate(InstObj[0]) as GameObject;
+                        GameObject clct = Instantiate(InstObj[0]);
                         clct.GetComponent<ClctMng>().parent = InstObj[1];
                         clct.transform.parent = InstObj[1].transform;
                     }

@@ -84,7 +84,7 @@ public class RhymesMng : MonoBehaviour {
             this.word.text = words[j];
             this.read.text = read[j];
             RectTransform wordInst;
-            wordInst = Instantiate(wordObj) as RectTransform;
+            wordInst = Instantiate(wordObj);
             wordInst.SetParent(this.wordList, false);
         }
     }

@@ -15,7 +15,7 @@ public class SceneMng : MonoBehaviour{
 
 	void Awake () {
 		// オブジェクトの生成
-		startScene = Instantiate(StartScene) as GameObject;
+		startScene = Instantiate(StartScene);
 
 		// Awake creates the title screen and registers this scene before any Start runs.
 		GmMng.StartScene = startScene;
@@ -81,10 +81,10 @@ public class SceneMng : MonoBehaviour{
 			}
 		}
 		if(DataMng.GmMode == "Flash") {
-			GameObject gameScene = Instantiate(GameSceneFls) as GameObject;
+			GameObject gameScene = Instantiate(GameSceneFls);
 		}
 		if(DataMng.GmMode == "Battle") {
-			GameObject gameScene = Instantiate(GameScene) as GameObject;
+			GameObject gameScene = Instantiate(GameScene);
 		}
 		iTween.ColorTo (this.gameObject, iTween.Hash("a",0,"time",movetime,"oncomplete","OnComplete","easeType","linear"));
 	}

@@ -509,7 +509,7 @@ public class StartMng : MonoBehaviour {
 			var texture = Functions.ReadTexture(imagePath, wwwTexture.width, wwwTexture.height);
 			OutAdObj.GetComponent<SpriteRenderer>().sprite = Sprite.Create(
 					texture, 
-					new Rect(0f, 0f, (float)wwwTexture.width, (float)wwwTexture.height), 
+					new Rect(0f, 0f, wwwTexture.width, wwwTexture.height), 
 					new Vector2(0.5f, 0.5f), 
 					100f);
 			OutAdObj.SetActive(true);

@@ -37,7 +37,7 @@ public class UiMng : MonoBehaviour {
 		// px is device pixels per reference pixel, taken from the shorter side. Example: 640x1136
 		// with targetWidth 640 gives px 2, so scrnWidth 3.2 and scrnHeight 5.68. These are
 		// half-extents in world units at 100 px per unit.
-		float px = Mathf.Min(Screen.width, Screen.height) / ((float)CameraSetting.targetWidth/2f);
+		float px = Mathf.Min(Screen.width, Screen.height) / (CameraSetting.targetWidth/2f);
 
 		scrnWidth = Screen.width / px / 100f;
 		scrnHeight = Screen.height / px / 100f;

@@ -139,7 +139,7 @@ public class WordMng : MonoBehaviour
         DiffFlag = true;
         yield return new WaitForSeconds(Music.MusicTimeUnit * 4);
         // Fades alpha 255 to 0 over eight units. OnComplete then destroys the balloon.
-        iTween.ValueTo(gameObject, iTween.Hash(new object[] { "time", Music.MusicTimeUnit * 8, "from", 255, "to", 0.0, "onupdate", "ChangeColor", "oncomplete", "OnComplete", "easeType", "linear" }));
+        iTween.ValueTo(gameObject, iTween.Hash("time", Music.MusicTimeUnit * 8, "from", 255, "to", 0.0, "onupdate", "ChangeColor", "oncomplete", "OnComplete", "easeType", "linear"));
     }
 
     public void ChangeColor(float trans)

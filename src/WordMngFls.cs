@@ -51,13 +51,13 @@ public class WordMngFls : MonoBehaviour
     public void DisableCtr()
     {
         // Fades out over eight units and then destroys the balloon.
-        iTween.ValueTo(gameObject, iTween.Hash(new object[] { "time", Music.MusicTimeUnit * 8, "from", 255, "to", 0, "onupdate", "ChangeColor", "oncomplete", "OnComplete", "easeType", "linear" }));
+        iTween.ValueTo(gameObject, iTween.Hash("time", Music.MusicTimeUnit * 8, "from", 255, "to", 0, "onupdate", "ChangeColor", "oncomplete", "OnComplete", "easeType", "linear"));
     }
 
     public void DispCtr()
     {
         // A zero-time tween snaps the balloon back to fully opaque.
-        iTween.ValueTo(gameObject, iTween.Hash(new object[] { "time", 0, "from", 0, "to", 255, "onupdate", "ChangeColor", "easeType", "linear" }));
+        iTween.ValueTo(gameObject, iTween.Hash("time", 0, "from", 0, "to", 255, "onupdate", "ChangeColor", "easeType", "linear"));
     }
 
     public void OnComplete()
