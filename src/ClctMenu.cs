@@ -119,8 +119,7 @@ public class ClctMenu : MonoBehaviour {
             }
             if (name.IndexOf("Char") != -1) {
                 int no = int.Parse(name.Replace("Char", string.Empty));
-                GameObject obj;
-                obj = Instantiate(InstObj[0]);
+                GameObject obj = Instantiate(InstObj[0]);
                 obj.GetComponent<RhymesMng>().mode = "頭文字";
                 obj.GetComponent<RhymesMng>().letter = DataMng.letter[no];
                 obj.GetComponent<RhymesMng>().init();
@@ -141,8 +140,7 @@ public class ClctMenu : MonoBehaviour {
                 string letter = string.Empty;
                 for (int j = 0; j < manage.CharNos.Length; j++) {
                     if (manage.CharNos[j] != 9) {
-                        int chr;
-                        chr = manage.CharNos[j];
+                        int chr = manage.CharNos[j];
                         // Slot value 5 maps to the last DataMng.letter entry, and 9 marks an empty
                         // slot that is skipped.
                         if (chr == 5) {
@@ -151,8 +149,7 @@ public class ClctMenu : MonoBehaviour {
                         letter += DataMng.letter[chr];
                     }
                 }
-                GameObject obj;
-                obj = Instantiate(InstObj[0]);
+                GameObject obj = Instantiate(InstObj[0]);
                 obj.GetComponent<RhymesMng>().mode = "母音";
                 // This passes the live CharNos array, not a copy, so later arrow taps also change
                 // the results object's rhymes.

@@ -360,15 +360,13 @@ public class CmnMng : MonoBehaviour{
 	// imobile 広告の受信失敗
 	void imobileSdkAdsSpotDidFail(string spotIdAndFailReason) {
 		Debug.Log("imobileSdkAdsSpotDidFail FailReason: " + spotIdAndFailReason);
-		string[] strArray = spotIdAndFailReason.Split(new char[]{','});
 	}
 
 	// AdStir の初期化
 	void AdStir() {
 		AdStirVideoCanPlay = false;
 		AdStirVideoReward = false;
-		string MediaID = string.Empty;
-		MediaID = "ADSTIR_MEDIA_ID";
+		string MediaID = "ADSTIR_MEDIA_ID";
 
 		// The stored ID is used as the media user ID; Awake has already saved it before AdStir
 		// runs.
@@ -433,8 +431,7 @@ public class CmnMng : MonoBehaviour{
 
 	void OnApplicationQuit() {
 		// 外部出力バナー画像の削除
-		string imageFile;
-		imageFile = Application.temporaryCachePath + "/screenshotR.png";
+		string imageFile = Application.temporaryCachePath + "/screenshotR.png";
 		// Removes temporary images written elsewhere; File.Delete does nothing if the file is
 		// absent.
 		File.Delete(imageFile);

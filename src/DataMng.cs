@@ -101,14 +101,12 @@ public class DataMng : MonoBehaviour{
 		charNoFls = 2;
 
 		// KuniCode
-		IEnumerator countryCode = CountryCode ();
 		// Order matters: Area is set first, then the remote settings, then ads load with both in
 		// place.
-		yield return StartCoroutine (countryCode);
+		yield return StartCoroutine (CountryCode ());
 
 		// 設定情報のチェック
-		IEnumerator propertyCheck = PropertyCheck();
-		yield return StartCoroutine(propertyCheck);
+		yield return StartCoroutine(PropertyCheck());
 
 		// 広告の初期化
 		gameObject.SendMessage ("ShowAds");
@@ -170,15 +168,14 @@ public class DataMng : MonoBehaviour{
 			} else if (www.isDone) {
 				Dictionary<string, object> jsonData = MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
 
-				string os = string.Empty;
-				os = "And";
+				string os = "And";
 
 				// Keys are read with the "And" prefix on every platform, and any missing key or
 				// bad value throws, which stops the steps after it.
-				CmnMng.AdMob = bool.Parse((string)jsonData["" + os + "AdMobFlag"]);
+				CmnMng.AdMob = bool.Parse((string)jsonData[os + "AdMobFlag"]);
 				CmnMng.InstWaitCnt = int.Parse((string)jsonData["InstWaitCnt"]);
 				for (int i=0; i<CmnMng.InstAdRatio.Length; i++) {
-					CmnMng.InstAdRatio[i] = (string)jsonData["" + os + "InstJp" + i];
+					CmnMng.InstAdRatio[i] = (string)jsonData[os + "InstJp" + i];
 				}
 
 				CmnMng.RakutenFlag = bool.Parse((string)jsonData["RakutenFlag"]);
@@ -198,7 +195,7 @@ public class DataMng : MonoBehaviour{
 				// Images are allocated empty, one slot per URL, and filled elsewhere.
 				StartMng.OutAdUrl = new string[cnt];
 				for (int i=0; i<cnt; i++) {
-					StartMng.OutAdUrl[i] = (string)jsonData["" + os + "AppUrl" + i];
+					StartMng.OutAdUrl[i] = (string)jsonData[os + "AppUrl" + i];
 				}
 				StartMng.OutAdImg = new Sprite[cnt];
 			}

@@ -201,7 +201,6 @@ public class GmMngFls : MonoBehaviour {
 	/// </summary>
 	public void ChangeTheme() {
 		if (QueCnt != DataMng.GmQueCnt) {
-			string tStr = (string)WordDb.json["Chara" + ChrCnt][ThemeNo[QueCnt]]["t"];
 			ThemeWordText.text = (string)WordDb.json["Chara" + ChrCnt][ThemeNo[QueCnt]]["t"] + "\n<size=40>" + (string)WordDb.json["Chara" + ChrCnt][ThemeNo[QueCnt]]["r"] + "</size>";
 			QueCnt++;
 			ThemeWordText.enabled = true;

@@ -140,9 +140,8 @@ public class ModalMenu : MonoBehaviour {
                 }
             }
             if(this.name == "ContactBtn"){
-                string strSys = string.Empty;
                 // The mail subject always says Android, on every platform.
-                strSys = "Android";
+                string strSys = "Android";
                 string mailToQueryString="イントリズム_"+strSys+"_"+DataMng.AppVer;
                 string str = WWW.EscapeURL(mailToQueryString);
                 Application.OpenURL("mailto:info@studio.example?subject=" + str);

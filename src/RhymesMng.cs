@@ -83,8 +83,7 @@ public class RhymesMng : MonoBehaviour {
             // current word.
             this.word.text = words[j];
             this.read.text = read[j];
-            RectTransform wordInst;
-            wordInst = Instantiate(wordObj);
+            RectTransform wordInst = Instantiate(wordObj);
             wordInst.SetParent(this.wordList, false);
         }
     }

@@ -81,10 +81,10 @@ public class SceneMng : MonoBehaviour{
 			}
 		}
 		if(DataMng.GmMode == "Flash") {
-			GameObject gameScene = Instantiate(GameSceneFls);
+			Instantiate(GameSceneFls);
 		}
 		if(DataMng.GmMode == "Battle") {
-			GameObject gameScene = Instantiate(GameScene);
+			Instantiate(GameScene);
 		}
 		iTween.ColorTo (this.gameObject, iTween.Hash("a",0,"time",movetime,"oncomplete","OnComplete","easeType","linear"));
 	}

@@ -121,7 +121,7 @@ public class StartMenu : MonoBehaviour {
                 DataMng.GmMode = InstObj[2].name.Replace("Modal",string.Empty);
                 manage.BgmStop();
                 // The game scene is created from InstObj[0] before the start modal is hidden.
-                GameObject gm = Instantiate(InstObj[0]);
+                Instantiate(InstObj[0]);
                 manage.CopyrightCtr(false);
                 InstObj[2].SetActive(false);
             }

@@ -295,8 +295,7 @@ public class WordMng : MonoBehaviour
         if (DiffFlag)
         {
             // Tap timing builds up frame by frame, but only after the lead-in.
-            float deltaTime = Time.deltaTime;
-            DiffTime = DiffTime + deltaTime;
+            DiffTime += Time.deltaTime;
         }
     }
 
