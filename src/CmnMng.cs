@@ -223,13 +223,13 @@ public class CmnMng : MonoBehaviour{
 			siz_h = Screen.height/2;
 		}
 
-		float kenti;
+		float scale;
 		if (SystemInfo.deviceModel.Contains("iPad")) {
-			kenti = 2;
+			scale = 2;
 		} else {
 			// Scale against a 320-wide base, for example a 750-wide screen gives siz_w 375 and
-			// kenti about 1.17.
-			kenti = siz_w/320;
+			// scale about 1.17.
+			scale = siz_w/320;
 		}
 
 		// AdMob変数
@@ -247,10 +247,10 @@ public class CmnMng : MonoBehaviour{
 			ADGUnitySDK_BN.Scale = 1;
 		} else if(Application.platform == RuntimePlatform.IPhonePlayer) {
 			ADGUnitySDK_BN.AdType = "FREE";
-			ADGUnitySDK_BN.Scale = kenti;
+			ADGUnitySDK_BN.Scale = scale;
 			ADGUnitySDK_BN.Width = (int)siz_w;
 			// A 50-point banner height scaled by the same factor, for example 50*1.17 = 58.
-			ADGUnitySDK_BN.Height = (int)(50*kenti);
+			ADGUnitySDK_BN.Height = (int)(50*scale);
 		}
 		ADGUnitySDK_BN.IsIOSEasyPosition = true;
 		ADGUnitySDK_BN.Horizontal = "CENTER";
@@ -265,9 +265,9 @@ public class CmnMng : MonoBehaviour{
 			ADGUnitySDK_RC.Scale = 1;
 		} else if(Application.platform == RuntimePlatform.IPhonePlayer) {
 			ADGUnitySDK_RC.AdType = "FREE";
-			ADGUnitySDK_RC.Scale = kenti;
-			ADGUnitySDK_RC.Width = (int)(300*kenti);
-			ADGUnitySDK_RC.Height = (int)(250*kenti);
+			ADGUnitySDK_RC.Scale = scale;
+			ADGUnitySDK_RC.Width = (int)(300*scale);
+			ADGUnitySDK_RC.Height = (int)(250*scale);
 		}
 		ADGUnitySDK_RC.IsIOSEasyPosition = true;
 		ADGUnitySDK_RC.Horizontal = "CENTER";
@@ -290,9 +290,9 @@ public class CmnMng : MonoBehaviour{
 			ADGUnitySDK_RCc.Margin = new int[]{0,top,0,0};
 		} else if(Application.platform == RuntimePlatform.IPhonePlayer) {
 			ADGUnitySDK_RCc.AdType = "FREE";
-			ADGUnitySDK_RCc.Scale = kenti;
-			ADGUnitySDK_RCc.Width = (int)(300*kenti);
-			ADGUnitySDK_RCc.Height = (int)(250*kenti);
+			ADGUnitySDK_RCc.Scale = scale;
+			ADGUnitySDK_RCc.Width = (int)(300*scale);
+			ADGUnitySDK_RCc.Height = (int)(250*scale);
 			ADGUnitySDK_RCc.IsIOSEasyPosition = true;
 			ADGUnitySDK_RCc.Horizontal = "CENTER";
 			ADGUnitySDK_RCc.Vertical = "CENTER";
@@ -325,16 +325,16 @@ public class CmnMng : MonoBehaviour{
 	// imobile の初期化
 	void imobile() {
 		FullScreenReady = false;
-		string strAppIdX2 = string.Empty;
+		string mediaId = string.Empty;
 		IMobileSdkAdsUnityPlugin.addObserver(this.gameObject.name);
 		if(Application.platform == RuntimePlatform.Android) {
-			strAppIdX2 = "IMOBILE_MEDIA_ANDROID_ID";
+			mediaId = "IMOBILE_MEDIA_ANDROID_ID";
 			imobileFullScreen = "IMOBILE_SPOT_ANDROID_ID";
 		} else if(Application.platform == RuntimePlatform.IPhonePlayer) {
-			strAppIdX2 = "IMOBILE_MEDIA_IOS_ID";
+			mediaId = "IMOBILE_MEDIA_IOS_ID";
 			imobileFullScreen = "IMOBILE_SPOT_IOS_ID";
 		}
-		IMobileSdkAdsUnityPlugin.registerFullScreen ("IMOBILE_PUBLISHER_ID", strAppIdX2, imobileFullScreen);
+		IMobileSdkAdsUnityPlugin.registerFullScreen ("IMOBILE_PUBLISHER_ID", mediaId, imobileFullScreen);
 		IMobileSdkAdsUnityPlugin.start(imobileFullScreen);
 	}
 

@@ -318,19 +318,19 @@ public class GmMng : MonoBehaviour {
 		wordMng.manage = this;
 		wordMng.trackMng = this.trackMng;
 		Button obj = wordMng.Btn;
-		Vector2 flt = new Vector2(0, 0);
+		Vector2 btnpos = new Vector2(0, 0);
 		// Balloons 0 and 2 go in the left half and 1 and 3 in the right, with a 108-unit margin
 		// from each screen edge.
 		if(no == 0 || no == 2) {
-			flt.x = Random.Range(108, CameraSetting.targetWidth / 2);
+			btnpos.x = Random.Range(108, CameraSetting.targetWidth / 2);
 		} else {
-			flt.x = Random.Range(CameraSetting.targetWidth / 2, CameraSetting.targetWidth - 108);
+			btnpos.x = Random.Range(CameraSetting.targetWidth / 2, CameraSetting.targetWidth - 108);
 		}
-		flt.y = UiMng.Blnvp[dNo];
-		obj.GetComponent<RectTransform>().anchoredPosition = new Vector2(flt.x, flt.y);
+		btnpos.y = UiMng.Blnvp[dNo];
+		obj.GetComponent<RectTransform>().anchoredPosition = new Vector2(btnpos.x, btnpos.y);
 		// A balloon past Blnrp is mirrored so its tail points the other way. The text is mirrored
 		// as well so it still reads correctly after the parent flip.
-		if(flt.x > UiMng.Blnrp) {
+		if(btnpos.x > UiMng.Blnrp) {
 			//右吹き出し
 			obj.GetComponent<RectTransform>().localScale = new Vector3(-1, 1, 1);
 			Text text = wordMng.BtnText;
@@ -364,7 +364,7 @@ public class GmMng : MonoBehaviour {
 		}
 	}
 
-	public void CrownCtr() {
+	public void CrowdCtr() {
 		iTween.MoveTo(CrowdsObj, iTween.Hash("y", -0.1, "time", Music.MusicTimeUnit * 3, "easeType", "linear"));
 		iTween.ScaleTo(SpeakerInside[0], iTween.Hash("x", 0.9, "y", 0.9, "time", Music.MusicTimeUnit * 3, "easeType", "linear"));
 		iTween.ScaleTo(SpeakerInside[1], iTween.Hash("x", 0.9, "y", 0.9, "time", Music.MusicTimeUnit * 3, "easeType", "linear"));

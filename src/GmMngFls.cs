@@ -242,11 +242,11 @@ public class GmMngFls : MonoBehaviour {
 		// キャラクター毎にシャッフル時の合計ループ数を変更
 		int min = System.Array.IndexOf(WordDb.chrAllList[ChrCnt][0], KindNo[Score].ToString());
 		int max = System.Array.LastIndexOf(WordDb.chrAllList[ChrCnt][0], KindNo[Score].ToString());
-		int a = min + ((max - min) / 2);
+		int mid = min + ((max - min) / 2);
 		int minr, maxr;
-		// Example: with min 10, max 20 and a of 15, a theme at 12 draws from 13 to 20, and a theme
+		// Example: with min 10, max 20 and mid of 15, a theme at 12 draws from 13 to 20, and a theme
 		// at 17 draws from 10 to 16. The theme's own index is never drawn.
-		if (ThemeNo[Score] <= a) {
+		if (ThemeNo[Score] <= mid) {
 			minr = ThemeNo[Score] + 1;
 			maxr = max + 1;
 		}
@@ -327,7 +327,7 @@ public class GmMngFls : MonoBehaviour {
 		}
 	}
 
-	public void CrownUpCtr() {
+	public void CrowdUpCtr() {
 		Vector3 posi = CrowdsObj.transform.position;
 		CrowdsObj.transform.position = new Vector3(posi.x, 0, posi.z);
 		for (int i = 0; i < SpeakerInside.Length; i++) {
@@ -351,7 +351,7 @@ public class GmMngFls : MonoBehaviour {
 		}
 	}
 
-	public void CrownDownCtr() {
+	public void CrowdDownCtr() {
 		iTween.MoveTo(CrowdsObj, iTween.Hash("y", -0.1f, "time", Music.MusicTimeUnit * 3, "easeType", "linear"));
 		iTween.ScaleTo(SpeakerInside[0], iTween.Hash("x", 0.9f, "y", 0.9f, "time", Music.MusicTimeUnit * 3, "easeType", "linear"));
 		iTween.ScaleTo(SpeakerInside[1], iTween.Hash("x", 0.9f, "y", 0.9f, "time", Music.MusicTimeUnit * 3, "easeType", "linear"));

@@ -93,7 +93,7 @@ public class TrackMng : MonoBehaviour {
 					}
 
 					if (Music.Near.Unit == 1) {
-						manage.CrownCtr();
+						manage.CrowdCtr();
 					}
 				}
 				// After a resume, the theme word canvas returns and the pause ends only on beat 3,

@@ -152,11 +152,11 @@ public class TrackMngFls : MonoBehaviour
                             }
                         }
                     }
-                    manage.CrownUpCtr();
+                    manage.CrowdUpCtr();
                 }
                 if (Music.Near.Unit == 1)
                 {
-                    manage.CrownDownCtr();
+                    manage.CrowdDownCtr();
                 }
             }
         }

@@ -74,23 +74,23 @@ public class WordMng : MonoBehaviour
             int firstNo = Array.IndexOf(WordDb.chrAllList[GmMng.ChrCnt][0], GmMng.KindNo.ToString());
             int lastNo = Array.LastIndexOf(WordDb.chrAllList[GmMng.ChrCnt][0], GmMng.KindNo.ToString());
             int midNo = firstNo + (lastNo - firstNo) / 2;
-            int c;
-            int l;
+            int minr;
+            int maxr;
             // The pick comes from the half of the run away from the theme's side. For example,
             // with a run of 10..20 and theme 12, the pick is in 13..20.
             if (GmMng.ThemeNo <= midNo)
             {
-                c = GmMng.ThemeNo + 1;
-                l = lastNo + 1;
+                minr = GmMng.ThemeNo + 1;
+                maxr = lastNo + 1;
             }
             else
             {
-                c = firstNo;
-                l = GmMng.ThemeNo;
+                minr = firstNo;
+                maxr = GmMng.ThemeNo;
             }
 
             // Range is exclusive at the top, which is why lastNo + 1 is used.
-            No = UnityEngine.Random.Range(c, l);
+            No = UnityEngine.Random.Range(minr, maxr);
             GmMng.BaloonCnt = 0;
         }
         else
