@@ -146,7 +146,7 @@ public class GmMng : MonoBehaviour {
 		//フィーバー
 		FvrCnt = 0;
 		
-		for(int i = 0; i < 4; i ++) {
+		for(int i = 0; i < fvrSpotRotate.Length; i ++) {
 			fvrSpotRotate[i] = FvrSpots[i].transform.eulerAngles;
 		}
 
@@ -403,7 +403,7 @@ public class GmMng : MonoBehaviour {
 	}
 
 	public void ItemBtnCtr() {
-		for(int i = 0; i < 3; i ++) {
+		for(int i = 0; i < ItemCoin.Length; i ++) {
 			// A running extra-time or hint item keeps its own button off until it ends.
 			if(Coin < this.ItemCoin[i] || (i == 0 && delayFlag) || (i == 1 && answerFlag)) {
 				ItemBtns[i].GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f, 1f);
@@ -493,7 +493,7 @@ public class GmMng : MonoBehaviour {
 		yield return new WaitForSeconds(Music.MusicTimeUnit * 16 * 2 * 2);
 		iTween.ColorTo(InfoText, iTween.Hash("a", 0, "time", Music.MusicTimeUnit * 4, "easeType", "linear"));
 		yield return new WaitForSeconds(Music.MusicTimeUnit * 4);
-		for(int i = 0; i < 4; i ++) {
+		for(int i = 0; i < fvrSpotRotate.Length; i ++) {
 			// Spots are reset to the angles captured in Awake, so the next fever starts its swing
 			// from the same pose.
 			FvrSpots[i].transform.eulerAngles = fvrSpotRotate[i];

@@ -380,7 +380,7 @@ public class ResultMng : MonoBehaviour {
             }else{
                 // Picks one of ten slots in InstAdRatio, so each network's weight is its number of
                 // slots.
-                int r = Random.Range(0,10);
+                int r = Random.Range(0,CmnMng.InstAdRatio.Length);
                 if(CmnMng.InstAdRatio[r] == "imobile" && CmnMng.FullScreenReady) {
                     CmnMng.resultMng = this;
                     IMobileSdkAdsUnityPlugin.show(CmnMng.imobileFullScreen);

@@ -511,7 +511,7 @@ public class StartMng : MonoBehaviour {
 					texture, 
 					new Rect(0f, 0f, wwwTexture.width, wwwTexture.height), 
 					new Vector2(0.5f, 0.5f), 
-					100f);
+					CameraSetting.pixelsToUnits);
 			OutAdObj.SetActive(true);
 		}
 	}

@@ -39,8 +39,8 @@ public class UiMng : MonoBehaviour {
 		// half-extents in world units at 100 px per unit.
 		float px = Mathf.Min(Screen.width, Screen.height) / (CameraSetting.targetWidth/2f);
 
-		scrnWidth = Screen.width / px / 100f;
-		scrnHeight = Screen.height / px / 100f;
+		scrnWidth = Screen.width / px / CameraSetting.pixelsToUnits;
+		scrnHeight = Screen.height / px / CameraSetting.pixelsToUnits;
 
 		// ここから個別コード
 		UiCtr();
