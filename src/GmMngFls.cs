@@ -244,8 +244,8 @@ public class GmMngFls : MonoBehaviour {
 		int max = System.Array.LastIndexOf(WordDb.chrAllList[ChrCnt][0], KindNo[Score].ToString());
 		int mid = min + ((max - min) / 2);
 		int minr, maxr;
-		// Example: with min 10, max 20 and mid of 15, a theme at 12 draws from 13 to 20, and a theme
-		// at 17 draws from 10 to 16. The theme's own index is never drawn.
+		// Example: with min 10, max 20 and mid 15, a theme at 12 draws from 13 to 20, and a theme at
+		// 17 draws from 10 to 16. The theme's own index is never drawn.
 		if (ThemeNo[Score] <= mid) {
 			minr = ThemeNo[Score] + 1;
 			maxr = max + 1;
